@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Scenes.Shared.RaidWatch {
+    public class RaidWatchButton : MonoBehaviour {
+        /// <summary>
+        /// Old listeners are removed so that repeated Init calls keep exactly one handler.
+        /// </summary>
+        public void Init(System.Action onClick) {
+            var button = GetComponent<Button>();
+            button.onClick.RemoveAllListeners();
+            button.onClick.AddListener(() => onClick());
+        }
+
+        public void Enable() {
+            GetComponent<Button>().interactable = true;
+        }
+
+        public void Disable() {
+            GetComponent<Button>().interactable = false;
+        }
+    }
+}
