@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Scenes.ExpeditionMenu.Battle;
 using UnityEngine;
-using UniLinq;
+using System.Linq;
 using Jalriren.Core;
 using Jalriren.VO;
 using UnityEngine.UI;

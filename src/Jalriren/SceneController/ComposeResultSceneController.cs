@@ -4,7 +4,7 @@ using Jalriren.UI;
 using Jalriren.VO;
 using Scenes.ExpeditionMenu.Battle;
 using Scenes.UnitMenu.EstimateAbilitiesList;
-using UniLinq;
+using System.Linq;
 using UnityEngine;
 
 namespace Jalriren.SceneController

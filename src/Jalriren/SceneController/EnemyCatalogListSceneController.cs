@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
-using P31RestKit;
 using Jalriren.Core;
 using Jalriren.UI;
 using Jalriren.Sound;

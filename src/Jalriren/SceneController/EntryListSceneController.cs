@@ -6,7 +6,6 @@ using RSG;
 
 using LitJson;
 
-using Faye;
 
 using Jalriren.Core;
 using Jalriren.UI;

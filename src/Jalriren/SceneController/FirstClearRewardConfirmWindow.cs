@@ -1,15 +1,12 @@
 using System;
 using Jalriren.Core;
-using Jalriren.Extensions.UniRx;
 using Jalriren.SceneController;
 using Jalriren.VO;
 using Scenes.ExpeditionMenu.Solo;
-using UniLinq;
 using UniRx;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 namespace Jalriren.SceneController
 {

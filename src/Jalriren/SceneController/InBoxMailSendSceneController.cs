@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Jalriren.Core;
 using Jalriren.VO;
-using P31RestKit;
 
 namespace Jalriren.SceneController
 {

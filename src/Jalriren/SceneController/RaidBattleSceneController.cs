@@ -4,7 +4,6 @@ using Jalriren.Battle;
 using Jalriren.Core;
 using Jalriren.Util;
 using Jalriren.VO;
-using Modal.Component;
 using Scenes.ExpeditionMenu.Battle;
 
 namespace Jalriren.SceneController

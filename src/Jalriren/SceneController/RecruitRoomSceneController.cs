@@ -2,7 +2,6 @@ using UnityEngine;
 using Jalriren.Core;
 using Jalriren.Core.AssetBundle;
 using Jalriren.VO;
-using Jalriren.Exception;
 using System.Collections;
 using System.Collections.Generic;
 using System;

@@ -2,7 +2,6 @@ using Jalriren.UI;
 using Jalriren.Core;
 using Jalriren.VO;
 using UnityEngine;
-using MiniJSON;
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;

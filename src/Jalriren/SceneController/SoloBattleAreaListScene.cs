@@ -1,7 +1,6 @@
 using Jalriren.Core;
 using Jalriren.VO;
 using UnityEngine;
-using MiniJSON;
 using System.Collections.Generic;
 using Jalriren.Util;
 

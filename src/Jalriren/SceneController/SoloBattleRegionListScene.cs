@@ -5,7 +5,7 @@ using Jalriren.SceneController;
 using Jalriren.VO;
 using UnityEngine;
 using UnityEngine.UI;
-using UniLinq;
+using System.Linq;
 
 namespace Jalriren.SceneController
 {

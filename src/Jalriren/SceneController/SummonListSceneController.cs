@@ -3,13 +3,9 @@ using Jalriren.SceneController;
 using Jalriren.Core;	
 using Jalriren.VO;
 using UnityEngine.UI;
-using UniLinq;
-using GallopUtil;
+using System.Linq;
 using Jalriren.Utility;
-using P31RestKit;
 using LitJson;
-using Common.VO;
-using App.ValueObject;
 using System;
 using Scenes.SummonMenu.Gold;
 

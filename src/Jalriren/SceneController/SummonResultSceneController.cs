@@ -5,7 +5,6 @@ using Jalriren.SceneController;
 using UnityEngine.UI;
 using Jalriren.Window;
 using Jalriren.Display;
-using GallopUtil;
 using Jalriren.Core;
 
 namespace Jalriren.SceneController

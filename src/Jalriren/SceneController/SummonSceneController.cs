@@ -5,7 +5,6 @@ using Jalriren.Utility;
 using Jalriren.VO;
 using System.Collections.Generic;
 using Jalriren.Core;
-using GallopUtil;
 using Jalriren.SceneAnimation.Summon;
 
 namespace Jalriren.SceneController

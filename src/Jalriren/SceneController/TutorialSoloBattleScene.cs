@@ -4,7 +4,6 @@ using Jalriren.Battle.UI;
 using Jalriren.Core;
 using Scenes.ExpeditionMenu.Battle;
 using Scenes.ExpeditionMenu.Solo;
-using UniLinq;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;

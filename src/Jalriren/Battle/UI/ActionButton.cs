@@ -89,7 +89,7 @@ namespace Jalriren.Battle.UI
 
         private void InitActiveButton(SkillIconAsset skillIcons)
         {
-            string key = AssetBundle.AssetBundlePaths.skill_icon_path + _activeAbilityVO.icon_name;
+            string key = Core.AssetBundle.AssetBundlePaths.skill_icon_path + _activeAbilityVO.icon_name;
             Texture2D texture = BattleAssets.Instance.GetAsset<Texture2D>(key);
             if (texture)
             {

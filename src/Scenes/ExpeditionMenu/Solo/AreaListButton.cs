@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Jalriren.VO;
 using Jalriren.Util;
-using UnityEngine.Assertions;
 using UnityEngine.Events;
 using Jalriren.Core;
 using Jalriren.SceneController;

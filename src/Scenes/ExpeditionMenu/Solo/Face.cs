@@ -2,7 +2,6 @@ using Jalriren.UI;
 using Jalriren.Util;
 using Jalriren.VO;
 using UnityEngine;
-using MiniJSON;
 using System;
 using UnityEngine.UI;
 using UniRx;

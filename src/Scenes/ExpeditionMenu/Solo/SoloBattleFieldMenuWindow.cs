@@ -5,7 +5,6 @@ using Jalriren.VO;
 using Jalriren.VO.SoloBattleRewardVO;
 using Jalriren.SceneController;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 namespace Scenes.ExpeditionMenu.Solo

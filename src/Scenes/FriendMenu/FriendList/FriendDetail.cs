@@ -4,10 +4,7 @@ using Jalriren.UI;
 using Jalriren.UIController;
 using Jalriren.VO;
 using UnityEngine;
-using UnityEngine.Animations;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
-using TouchScript.Gestures;
 using UnityEngine.EventSystems;
 using Jalriren.Battle.UI;
 
