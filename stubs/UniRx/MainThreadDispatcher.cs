@@ -13,6 +13,11 @@ namespace UniRx
 	/// </summary>
 	internal sealed class MainThreadDispatcher : MonoBehaviour
 	{
+		/// <summary>
+		/// Slack for the rounding of Time.time, so that one second is 30 frames and not 31.
+		/// </summary>
+		private const float TimeSlack = 0.0001f;
+
 		private static MainThreadDispatcher _instance;
 
 		private readonly List<Func<bool>> _pollers = new List<Func<bool>>();
@@ -47,7 +52,7 @@ namespace UniRx
 			float dueTime = Time.time + seconds;
 			EveryUpdate(cancel, () =>
 			{
-				if (Time.time < dueTime)
+				if (Time.time + TimeSlack < dueTime)
 				{
 					return true;
 				}
@@ -57,17 +62,21 @@ namespace UniRx
 		}
 
 		/// <summary>
-		/// Runs action every seconds of scaled time (at most once a frame), the first time after
-		/// one period, until cancel is set.
+		/// Runs action every seconds of scaled time (at most once a frame, without drift), the
+		/// first time after one period, until cancel is set.
 		/// </summary>
 		public static void Repeat(float seconds, CancelFlag cancel, Action action)
 		{
 			float dueTime = Time.time + seconds;
 			EveryUpdate(cancel, () =>
 			{
-				if (Time.time >= dueTime)
+				if (Time.time + TimeSlack >= dueTime)
 				{
-					dueTime = Time.time + seconds;
+					dueTime += seconds;
+					if (dueTime <= Time.time)
+					{
+						dueTime = Time.time + seconds;
+					}
 					action();
 				}
 				return true;

@@ -22,8 +22,13 @@ namespace UnityEngine
 		private static readonly List<Action> _pendingActions = new List<Action>();
 		private static readonly Dictionary<string, MethodInfo> _messages = new Dictionary<string, MethodInfo>();
 
-		/// <summary>The root object of the scene loaded last.</summary>
-		public static GameObject activeScene { get; private set; }
+		private static readonly List<GameObject> _scenes = new List<GameObject>();
+
+		/// <summary>The root object of the scene loaded or shown last that is still active.</summary>
+		public static GameObject activeScene
+		{
+			get { return _scenes.LastOrDefault(scene => !scene._destroyed && scene._activeSelf); }
+		}
 
 		public static int frameCount { get; private set; }
 
@@ -205,6 +210,10 @@ namespace UnityEngine
 		/// <summary>The object has become active in the hierarchy: wake or enable what it holds, children included.</summary>
 		internal static void Activate(GameObject go)
 		{
+			if (_scenes.Remove(go))
+			{
+				_scenes.Add(go);
+			}
 			foreach (Component c in go._components.ToList())
 			{
 				if (!go.activeInHierarchy)
@@ -421,10 +430,7 @@ namespace UnityEngine
 					parent._children.Remove(go.transform);
 				}
 				roots.Remove(go);
-				if (activeScene == go)
-				{
-					activeScene = null;
-				}
+				_scenes.Remove(go);
 			}
 			else if (component != null)
 			{
@@ -488,7 +494,7 @@ namespace UnityEngine
 			}
 			GameObject scene = new GameObject(sceneName);
 			scene._placeholder = true;
-			activeScene = scene;
+			_scenes.Add(scene);
 			Type type = FindSceneType(sceneName);
 			if (type == null)
 			{
