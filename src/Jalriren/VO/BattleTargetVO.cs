@@ -10,7 +10,7 @@ namespace Jalriren.VO {
     /// One unit hit by an action, copied from the server's unit info, together with who caused it.
     /// </summary>
     public class BattleTargetVO {
-        public BattleTargetVO(BattleInfo.Unit a_target, string a_fromName, string a_fromPlayerName, bool a_after_battle_recover) {
+        public BattleTargetVO(Battle.BattleInfo.Unit a_target, string a_fromName, string a_fromPlayerName, bool a_after_battle_recover) {
             unit_type = a_target.unit_type;
             battle_index = a_target.battle_index;
             // The values are copied into new lists, so later changes to the server lists do not

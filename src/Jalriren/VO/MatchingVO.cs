@@ -26,6 +26,7 @@ public class MatchingVO {
     public const int STATUS_QUITED = 5; // 解散
     public const int STATUS_KICKED = 6; // キックされた
     public const int STATUS_AFTER_EXPIRED = 10; // 戦闘終了後タイムアウト
+    public enum Status { ABORTED = STATUS_QUITED } // 解散 (RecruitRoomSceneController)
 
     public const int RESERVE_STATUS_RESERVING = 1; // 予約中
     public const int RESERVE_STATUS_READY     = 2; // 参加可能
