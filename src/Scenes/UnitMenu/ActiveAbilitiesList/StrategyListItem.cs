@@ -79,7 +79,7 @@ namespace Scenes.UnitMenu.ActiveAbilitiesList
             {
                 this._selectFrame.gameObject.SetActive(false);
             };
-            ToolTipManager.Open(window: tooltip, forceModal: true);
+            ToolTipManager.Open(tooltip, true);
         }
     }
 }

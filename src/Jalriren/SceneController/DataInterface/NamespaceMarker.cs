@@ -1,0 +1,9 @@
+namespace Jalriren.SceneController.DataInterface
+{
+    /// <summary>
+    /// Marks the namespace Jalriren.SceneController.DataInterface, which files import but take nothing from.
+    /// </summary>
+    internal static class NamespaceMarker
+    {
+    }
+}
