@@ -14,6 +14,12 @@ namespace Jalriren.Core
     {
         private static T _instance;
 
+        static SavableSingleton()
+        {
+            // float fields are written as JSON numbers that read back as double
+            JsonMapper.RegisterImporter<double, float>(d => (float)d);
+        }
+
         /// <summary>
         /// The saved copy, read on first access; a new T when none is saved or it can't be read.
         /// </summary>
