@@ -4,7 +4,7 @@ using Jalriren.Battle.UI;
 using Jalriren.Core;
 using Jalriren.SceneController;
 using Jalriren.VO;
-using Jalriren.VO.SoloBattleRewardVO;
+using static Jalriren.VO.SoloBattleRewardVO;
 using Scenes.ExpeditionMenu.Battle;
 using Scenes.ExpeditionMenu.Solo;
 using UnityEngine;

@@ -139,6 +139,7 @@ namespace Jalriren.VO {
 		public int left_msec;
 		public int recast_sec;				// 経験値増加アイテム、熟練度増加アイテムのクールタイム(秒)
 		public double expectation;			// 期待値
+		public int sort_order;				// 並び順 (既定のソート)
 
 		// for Potion List
 		public bool appraisementItemInBag;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Jalriren.Core;
 using Jalriren.VO;
-using Jalriren.VO.SoloBattleRewardVO;
+using static Jalriren.VO.SoloBattleRewardVO;
 using Jalriren.SceneController;
 using UnityEngine;
 using UnityEngine.UI;

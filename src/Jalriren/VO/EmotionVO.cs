@@ -1,0 +1,11 @@
+namespace Jalriren.VO
+{
+	/// <summary>
+	/// The player's mood line shown to others.
+	/// </summary>
+	public class EmotionVO
+	{
+		public int kind;
+		public string emotion_comment;
+	}
+}

@@ -1,0 +1,13 @@
+namespace Jalriren.VO
+{
+	/// <summary>
+	/// One enchantment on an equipment: what it does and its rate in percent.
+	/// </summary>
+	public class EnchantInfoVO
+	{
+		public int id;
+		public int code;
+		public string description;
+		public double ratio;	// 効果量(%)
+	}
+}

@@ -1,0 +1,12 @@
+namespace Jalriren.VO
+{
+	/// <summary>
+	/// Relation between two units, shown beside a unit's info; no screen fills it yet.
+	/// </summary>
+	public class RelationVO
+	{
+		public int unit_id;
+		public int relation_unit_id;
+		public int level;
+	}
+}

@@ -1,0 +1,12 @@
+namespace Jalriren.VO
+{
+	/// <summary>
+	/// A town of the old field data (FieldVO).
+	/// </summary>
+	public class TownVO
+	{
+		public int id;
+		public int code;
+		public string name;
+	}
+}
