@@ -7,8 +7,6 @@ namespace Jalriren.VO
 	/// </summary>
 	public class ActiveAbilityMasterVO
 	{
-		public int code;
-		public string name;
 		public int kind;
 		public string kind_name;
 		public int level;

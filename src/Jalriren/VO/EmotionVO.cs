@@ -5,7 +5,6 @@ namespace Jalriren.VO
 	/// </summary>
 	public class EmotionVO
 	{
-		public int kind;
 		public string emotion_comment;
 	}
 }

@@ -5,8 +5,6 @@ namespace Jalriren.VO
 	/// </summary>
 	public class EnchantInfoVO
 	{
-		public int id;
-		public int code;
 		public string description;
 		public double ratio;	// 効果量(%)
 	}

@@ -5,8 +5,5 @@ namespace Jalriren.VO
 	/// </summary>
 	public class RelationVO
 	{
-		public int unit_id;
-		public int relation_unit_id;
-		public int level;
 	}
 }

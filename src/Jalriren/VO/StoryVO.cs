@@ -7,10 +7,7 @@ namespace Jalriren.VO
 	/// </summary>
 	public class StoryVO
 	{
-		public int id;
 		public int code;
-		public string title;
-		public bool is_read;
 		public List<SceneVO> sceneVOs = new List<SceneVO>();
 		public List<Dictionary<string, string>> open_areas = new List<Dictionary<string, string>>();
 		public bool is_achieve_reward;

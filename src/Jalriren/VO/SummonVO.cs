@@ -19,7 +19,6 @@ namespace Jalriren.VO
 		/// </summary>
 		public class SummonItemVO
 		{
-			public int code;
 			public string name;
 			public int item_num;	// 必要数
 		}

@@ -5,8 +5,5 @@ namespace Jalriren.VO
 	/// </summary>
 	public class TownVO
 	{
-		public int id;
-		public int code;
-		public string name;
 	}
 }
