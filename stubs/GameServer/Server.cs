@@ -17,6 +17,7 @@ namespace GameServer
 	/// </summary>
 	public sealed class Server : IDisposable
 	{
+		private static readonly System.Text.Json.JsonSerializerOptions Json = new System.Text.Json.JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 		private readonly Api _api;
 		private HttpListener _listener;
 		private Thread _thread;
@@ -112,7 +113,7 @@ namespace GameServer
 				{
 					if (name == "manifest")
 					{
-						bytes = Encoding.UTF8.GetBytes(_api.Manifest().ToJsonString());
+						bytes = Encoding.UTF8.GetBytes(_api.Manifest().ToJsonString(Json));
 					}
 					else if (_api.HasBundle(name))
 					{
@@ -147,7 +148,7 @@ namespace GameServer
 					}
 				}
 				JsonObject answer = new JsonObject { ["response"] = new JsonObject { ["head"] = head, ["body"] = Api.Strip(body) } };
-				bytes = Encoding.UTF8.GetBytes(answer.ToJsonString());
+				bytes = Encoding.UTF8.GetBytes(answer.ToJsonString(Json));
 			}
 			context.Response.StatusCode = code;
 			context.Response.ContentType = type;
