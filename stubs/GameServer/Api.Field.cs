@@ -430,7 +430,7 @@ namespace GameServer
 			vo["players"] = new JsonArray(members.Select(m => C(m["playerVO"])).ToArray());
 			vo["raidPlayers"] = new JsonArray(members.Select(m => (JsonNode)RaidPlayer(m)).ToArray());
 			vo["ownerUnitLists"] = members.Length == 0 ? new JsonArray() : C(RaidPlayer(members[0])["partyUnitVOs"]);
-			vo["left_sec"] = Math.Max(0, 600 - (int)(Now() - I(room, "$polled_at")));
+			vo["left_sec"] = (int)Math.Max(0, Math.Min(600, 600 - (Now() - I(room, "$polled_at"))));
 			return vo;
 		}
 

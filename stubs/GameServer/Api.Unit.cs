@@ -229,15 +229,11 @@ namespace GameServer
 			{
 				JsonObject u = Unit(ArgInt("unit_id"));
 				JsonObject rule = Evolution(u);
-				int soul = ArgInt("use_soul_code");
-				if (soul == I(_w["gameInfoVO"], "almighty_soul_item_code"))
+				foreach (JsonObject item in Arr(rule, "itemVOs").OfType<JsonObject>())
 				{
-					TakeItem(soul, I(rule, "require_almighty_soul_num"));
+					Need(I(item, "code"), I(item, "num"));
 				}
-				else
-				{
-					TakeItem(I(rule, "require_soul_code"), I(rule, "require_soul_num"));
-				}
+				TakeSouls(rule);
 				foreach (JsonObject item in Arr(rule, "itemVOs").OfType<JsonObject>())
 				{
 					TakeItem(I(item, "code"), I(item, "num"));
@@ -338,15 +334,8 @@ namespace GameServer
 					throw Fail("召喚できません");
 				}
 				CheckUnitBox(1);
-				int soul = ArgInt("use_soul_code");
-				if (soul == I(_w["gameInfoVO"], "almighty_soul_item_code"))
-				{
-					TakeItem(soul, I(summon, "require_almighty_soul_num"));
-				}
-				else
-				{
-					TakeItem(I(summon, "require_soul_code"), I(summon, "require_soul_num"));
-				}
+				Need(I(summon["summon_itemVO"], "$code"), I(summon["summon_itemVO"], "item_num"));
+				TakeSouls(summon);
 				TakeItem(I(summon["summon_itemVO"], "$code"), I(summon["summon_itemVO"], "item_num"));
 				JsonObject u = NewUnit(summon["summonUnitVO"]);
 				return new JsonObject { ["gachaResultVO"] = GachaResult(0, 1, new JsonArray(), new JsonArray(UnitOut(u))) };
@@ -386,6 +375,20 @@ namespace GameServer
 				done[S(x, "code")] = I(done, S(x, "code")) + count;
 				return null;
 			};
+		}
+
+		/// <summary>Takes the souls a rule asks: require_almighty_soul_num almighty souls when use_soul_code is the almighty soul, else require_soul_num of require_soul_code.</summary>
+		private void TakeSouls(JsonNode rule)
+		{
+			int soul = ArgInt("use_soul_code");
+			if (soul == I(_w["gameInfoVO"], "almighty_soul_item_code"))
+			{
+				TakeItem(soul, I(rule, "require_almighty_soul_num"));
+			}
+			else
+			{
+				TakeItem(I(rule, "require_soul_code"), I(rule, "require_soul_num"));
+			}
 		}
 
 		private JsonObject Parties()

@@ -26,6 +26,11 @@ namespace GameServer
 		public Api(JsonObject world)
 		{
 			_w = world;
+			// A unit's "$travel_until" below 10^9 in the data counts in seconds from the server's start.
+			foreach (JsonObject u in Arr(_w, "players").SelectMany(p => Units((JsonObject)p)).OfType<JsonObject>().Where(u => I(u, "$travel_until") > 1 && I(u, "$travel_until") < 1000000000))
+			{
+				u["$travel_until"] = Now() + I(u, "$travel_until");
+			}
 			RegisterPlayer();
 			RegisterUnit();
 			RegisterField();
@@ -301,15 +306,20 @@ namespace GameServer
 
 		private void TakeItem(int code, int n)
 		{
-			if (n <= 0)
+			Need(code, n);
+			if (n > 0)
 			{
-				return;
+				AddItem(code, -n);
 			}
-			if (ItemNum(code) < n)
+		}
+
+		/// <summary>Fails (before any change) when fewer than n of the item are held.</summary>
+		private void Need(int code, int n)
+		{
+			if (n > 0 && ItemNum(code) < n)
 			{
 				throw Fail(S(ItemMaster(code), "name") + (I(ItemMaster(code), "item_type") == 400 ? "（闘気）が足りません" : "が足りません"));
 			}
-			AddItem(code, -n);
 		}
 
 		private void AddMoney(int n)
