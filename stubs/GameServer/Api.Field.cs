@@ -231,9 +231,19 @@ namespace GameServer
 			_h["battle/enemy_pop"] = () =>
 			{
 				JsonObject room = CurrentRoom();
-				if (room == null || I(room, "owner_id") != I(PV, "id"))
+				if (room == null)
 				{
-					throw Fail("募集中の部屋がありません");
+					JsonObject boss = Find(_w["$enemyPops"], "code", ArgInt("enemy_pop_code"));
+					if (boss == null)
+					{
+						throw Fail("そのボスはいません");
+					}
+					room = NewRoom(boss, _p);
+					Arr(_w, "$rooms").Add(room);
+				}
+				if (I(room, "owner_id") != I(PV, "id") || I(room, "status") >= 3)
+				{
+					throw Fail("討伐を開始できません");
 				}
 				room["status"] = 3;
 				JsonObject pop = Find(_w["$enemyPops"], "code", I(room, "enemy_pop_code"));
@@ -490,7 +500,7 @@ namespace GameServer
 				u["alive"] = true;
 				Arr(battle, "p_active_unitVOs").Add(C(u));
 			}
-			parties.Add(new JsonObject { ["party_index"] = parties.Count + 1, ["player_id"] = I(PV, "id"), ["player_name"] = S(PV, "name"), ["unitVOs"] = units });
+			parties.Add(new JsonObject { ["party_index"] = parties.Count + 1, ["player_id"] = I(PV, "id"), ["player_name"] = S(PV, "name"), ["unitVOs"] = C(units) });
 			_p["$raid"] = new JsonObject { ["matching_id"] = I(room, "id"), ["mode"] = 0 };
 		}
 	}

@@ -355,8 +355,8 @@ namespace GameServer
 
 		/// <summary>
 		/// Every bundle the world names: for each face_name the face_icon/face_paper/face_scene/char_chip images
-		/// "c_&lt;face&gt;_0001"; story characters' faces; skill icons (icon_name); monster icons and chips (thumb_path,
-		/// graphic); field map pieces; story backgrounds; the opening units and movie; and the world's "$bundles".
+		/// "c_&lt;face&gt;_0001"; story characters' faces; skill icons (icon_name); monster icons and boss/enemy chips
+		/// (thumb_path, graphic); field map pieces; story backgrounds; the opening units and movie; and the world's "$bundles".
 		/// </summary>
 		private Dictionary<string, string> Bundles()
 		{
@@ -383,7 +383,7 @@ namespace GameServer
 					case "face_name": face = "c_" + value + "_0001"; break;
 					case "character_type": face = "c_0_" + value.PadLeft(3, '0') + "_0001"; break;
 					case "icon_name": add("skill_icon/", value, "Texture2D"); break;
-					case "graphic": add("monster_small_icon/", value, "Texture2D"); break;
+					case "graphic":
 					case "thumb_path":
 						string stem = System.IO.Path.GetFileNameWithoutExtension(value);
 						add("monster_small_icon/", stem, "Texture2D");

@@ -139,12 +139,17 @@ namespace GameServer
 					{
 						body = _api.Call(path.StartsWith("api/") ? path.Substring(4) : path, form);
 					}
-					catch (ApiException e)
+					catch (Exception e)
 					{
-						code = e.httpCode;
+						ApiException api = e as ApiException;
+						code = api != null ? api.httpCode : 500;
 						head["status"] = 1;
 						head["message"] = e.Message;
 						body = new JsonObject();
+						if (api == null)
+						{
+							Console.Error.WriteLine("GameServer: " + path + ": " + e);
+						}
 					}
 				}
 				JsonObject answer = new JsonObject { ["response"] = new JsonObject { ["head"] = head, ["body"] = Api.Strip(body) } };
