@@ -38,18 +38,33 @@ namespace GameServer
 		/// <summary>Starts listening on 127.0.0.1 (port 0: a free one) and returns the port taken.</summary>
 		public int Start(int port = 0)
 		{
-			if (port == 0)
+			for (int attempt = 0; _listener == null; attempt++)
 			{
-				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-				probe.Start();
-				port = ((IPEndPoint)probe.LocalEndpoint).Port;
-				probe.Stop();
+				_port = port;
+				if (port == 0)
+				{
+					TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+					probe.Start();
+					_port = ((IPEndPoint)probe.LocalEndpoint).Port;
+					probe.Stop();
+				}
+				HttpListener listener = new HttpListener();
+				listener.Prefixes.Add(Url + "/");
+				try
+				{
+					listener.Start();
+					_listener = listener;
+				}
+				catch (HttpListenerException)
+				{
+					// A free port taken meanwhile by someone else: try another one.
+					if (port != 0 || attempt >= 5)
+					{
+						throw;
+					}
+				}
 			}
-			_port = port;
 			_api.url = Url;
-			_listener = new HttpListener();
-			_listener.Prefixes.Add(Url + "/");
-			_listener.Start();
 			_thread = new Thread(Loop) { IsBackground = true, Name = "GameServer" };
 			_thread.Start();
 			return _port;
