@@ -49,7 +49,7 @@ namespace GameServer
 					throw Fail("ストーリーが存在しません");
 				}
 				JsonArray read = Arr(_p, "$stories_read");
-				bool first = !read.Any(c => I(new JsonObject { ["c"] = C(c) }, "c") == ArgInt("story_code"));
+				bool first = !read.Any(c => Int(c) == ArgInt("story_code"));
 				JsonArray opened = new JsonArray();
 				if (first)
 				{
@@ -311,7 +311,7 @@ namespace GameServer
 		private JsonObject[] OpenAreas()
 		{
 			JsonArray open = Arr(PV, "open_area_codes");
-			return Arr(_w, "areas").OfType<JsonObject>().Where(a => open.Any(c => S(new JsonObject { ["c"] = C(c) }, "c") == S(a, "code"))).ToArray();
+			return Arr(_w, "areas").OfType<JsonObject>().Where(a => open.Any(c => Str(c) == S(a, "code"))).ToArray();
 		}
 
 		private JsonNode AreaVO(JsonObject area)
@@ -336,7 +336,7 @@ namespace GameServer
 			JsonArray opened = new JsonArray();
 			foreach (JsonObject area in Arr(_w, "areas").OfType<JsonObject>().Where(a => I(a, "$open_after") == areaCode))
 			{
-				if (!open.Any(c => S(new JsonObject { ["c"] = C(c) }, "c") == S(area, "code")))
+				if (!open.Any(c => Str(c) == S(area, "code")))
 				{
 					open.Add(S(area, "code"));
 					opened.Add(new JsonObject { ["area_code"] = S(area, "code"), ["name"] = S(area, "name") });

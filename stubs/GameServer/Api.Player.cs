@@ -393,11 +393,6 @@ namespace GameServer
 			return B(tc, "used") ? "already_used" : "ok";
 		}
 
-		private static ApiException Fail(string message, int httpCode)
-		{
-			return new ApiException(message, httpCode);
-		}
-
 		private static bool Locked(JsonNode m)
 		{
 			return B(m, "deletion_lock") || (I(m, "kind") == 4 && !B(m, "attach_recived"));

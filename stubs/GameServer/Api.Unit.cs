@@ -92,7 +92,7 @@ namespace GameServer
 				JsonObject slots = ArgJson("slots", "abilities", "active_abilities") as JsonObject ?? new JsonObject();
 				foreach (JsonObject a in Arr(u, "active_abilities").OfType<JsonObject>())
 				{
-					KeyValuePair<string, JsonNode> slot = slots.FirstOrDefault(kv => I(new JsonObject { ["v"] = C(kv.Value) }, "v") == I(a, "id"));
+					KeyValuePair<string, JsonNode> slot = slots.FirstOrDefault(kv => Int(kv.Value) == I(a, "id"));
 					a["is_set"] = slot.Key != null;
 					a["index"] = slot.Key == null ? 0 : int.Parse(slot.Key);
 				}
@@ -678,7 +678,7 @@ namespace GameServer
 				JsonArray items = new JsonArray();
 				for (int i = 0; i < count; i++)
 				{
-					int code = I(new JsonObject { ["c"] = C(codes[(draws + i) % codes.Count]) }, "c");
+					int code = Int(codes[(draws + i) % codes.Count]);
 					bool isNew = ItemNum(code) == 0;
 					AddItem(code, 1);
 					JsonObject item = (JsonObject)C(ItemMaster(code));

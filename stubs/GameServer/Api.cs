@@ -95,12 +95,13 @@ namespace GameServer
 
 		internal static int I(JsonNode o, string key)
 		{
-			JsonNode n = o == null ? null : o[key];
-			if (n == null)
-			{
-				return 0;
-			}
-			string s = n.ToJsonString().Trim('"');
+			return Int(o == null ? null : o[key]);
+		}
+
+		/// <summary>A number (or numeric string, or true as 1) as int; 0 when absent.</summary>
+		internal static int Int(JsonNode n)
+		{
+			string s = n == null ? "" : n.ToJsonString().Trim('"');
 			double d;
 			return s == "true" ? 1 : double.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d) ? (int)d : 0;
 		}
@@ -113,7 +114,12 @@ namespace GameServer
 
 		internal static string S(JsonNode o, string key)
 		{
-			JsonNode n = o == null ? null : o[key];
+			return Str(o == null ? null : o[key]);
+		}
+
+		/// <summary>A string as is, any other value as its JSON text; null when absent.</summary>
+		internal static string Str(JsonNode n)
+		{
 			if (n == null)
 			{
 				return null;
@@ -175,9 +181,9 @@ namespace GameServer
 			return n;
 		}
 
-		private static ApiException Fail(string message)
+		private static ApiException Fail(string message, int httpCode = 400)
 		{
-			return new ApiException(message);
+			return new ApiException(message, httpCode);
 		}
 
 		// ---- world lookups ----
