@@ -7,7 +7,8 @@ namespace GameServer
 {
 	/// <summary>
 	/// Game results of this stand-in, each the plainest deterministic rule:
-	/// - a solo battle's enemies are the asked enemy group's "enemy_units" (full HP); clearing an area pays
+	/// - enemy pops: each field point of "$fields" names its enemy group, and a solo battle's enemies are that
+	///   group's "enemy_units" at full HP; raid bosses stand at their "$enemyPops" row and column; clearing an area pays
 	///   required_ap x 10 money and the area's exp to each field party unit, and opens the areas whose "$open_after"
 	///   is that area;
 	/// - a raid battle's enemy is the room's boss; battle/finish always reports a win paying the boss's "$money" and
@@ -64,6 +65,7 @@ namespace GameServer
 				story["open_areas"] = opened;
 				return new JsonObject { ["storyVO"] = story };
 			};
+			_h["quest/list"] = () => new JsonObject { ["questVOs"] = List(Arr(_p, "quests").OrderBy(q => I(q, "sort_order"))) };
 			_h["quest/complete"] = () =>
 			{
 				JsonObject q = Find(_p["quests"], "id", ArgInt("quest_id"));

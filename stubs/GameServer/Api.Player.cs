@@ -90,7 +90,12 @@ namespace GameServer
 			};
 
 			// ---- player ----
-			_h["player/self"] = () => new JsonObject { ["playerVO"] = C(PV) };
+			_h["player/self"] = () =>
+			{
+				PV["has_unread_mail"] = Arr(_p, "inbox").Any(m => !B(m, "opened"));
+				PV["mail_unread"] = B(PV, "has_unread_mail");
+				return new JsonObject { ["playerVO"] = C(PV) };
+			};
 			_h["player/load_self"] = _h["player/self"];
 			_h["player/polling"] = () =>
 			{
