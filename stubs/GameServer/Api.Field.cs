@@ -2,6 +2,7 @@
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
+using Jalriren.Battle.Solo;
 
 namespace GameServer
 {
@@ -11,10 +12,12 @@ namespace GameServer
 	///   group's "enemy_units" at full HP; raid bosses stand at their "$enemyPops" row and column; clearing an area pays
 	///   required_ap x 10 money and the area's exp to each field party unit, and opens the areas whose "$open_after"
 	///   is that area;
-	/// - a raid battle's enemy is the room's boss; battle/finish always reports a win paying the boss's "$money" and
-	///   its "$drop_item" (the raid's fight itself runs in the battle stand-in);
+	/// - a raid battle's enemy is the room's boss; the fight runs in the battle stand-in (RaidBattleHost, opened by
+	///   battle/enemy_pop, joined by battle/match_join); battle/finish reports its result and a win pays the boss's
+	///   "$money" and its "$drop_item";
 	/// - a quest pays its reward_money, reward item, reward souls and reward_exp to each current party unit.
-	/// Push messages go to /matching_list, /matching/{id} and /private/{player_id} as {"type":..., ...}.
+	/// Push messages (FayeProxy reads them): /matching/{id} gets {matching_id, member_count} plus raid_player and player
+	/// (RaidPlayerVO, PlayerVO) on a join or status on a change; /matching_list gets the changed room as MatchingJSON.
 	/// </summary>
 	internal partial class Api
 	{
@@ -197,7 +200,7 @@ namespace GameServer
 				LeaveRoom();
 				JsonObject room = NewRoom(pop, _p);
 				Arr(_w, "$rooms").Add(room);
-				Publish("/matching_list", new JsonObject { ["type"] = "created", ["matchingVO"] = Room(room) });
+				Publish("/matching_list", Room(room));
 				return new JsonObject { ["matchingVO"] = Room(room) };
 			};
 			_h["matching/join"] = () =>
@@ -210,7 +213,7 @@ namespace GameServer
 					return new JsonObject { ["error_reason"] = reason };
 				}
 				AddMember(room, _p);
-				Publish("/matching/" + I(room, "id"), new JsonObject { ["type"] = "join", ["matching_id"] = I(room, "id"), ["raidPlayer"] = RaidPlayer(_p), ["member_count"] = I(room, "member_count") });
+				Notify(room, new JsonObject { ["raid_player"] = RaidPlayer(_p), ["player"] = C(PV) });
 				return new JsonObject { ["matchingVO"] = Room(room) };
 			};
 			_h["matching/poll"] = () =>
@@ -265,7 +268,7 @@ namespace GameServer
 					Player(I(m, "player_id"))["$raid"] = new JsonObject { ["matching_id"] = I(room, "id"), ["mode"] = 1 };
 				}
 				JoinBattle(room);
-				Publish("/matching/" + I(room, "id"), new JsonObject { ["type"] = "status", ["matching_id"] = I(room, "id"), ["status"] = 3, ["battle_id"] = I(battle, "id") });
+				Notify(room, new JsonObject { ["status"] = 3 });
 				return new JsonObject { ["mode"] = 0, ["battleVO"] = C(battle) };
 			};
 			_h["battle/match_join"] = () =>
@@ -292,20 +295,20 @@ namespace GameServer
 					throw Fail("戦闘がありません");
 				}
 				JsonObject pop = Find(_w["$enemyPops"], "code", I(room, "enemy_pop_code"));
-				JsonArray drops = new JsonArray();
-				if (I(pop, "$drop_item") != 0)
+				int result = room["$battle"] == null ? 2 : RaidBattleHost.Finish(I(room["$battle"], "id"));
+				JsonArray drops = result == 1 ? RaidDrops(pop) : new JsonArray();
+				foreach (JsonNode drop in drops)
 				{
-					JsonObject item = ItemMaster(I(pop, "$drop_item"));
-					AddItem(I(item, "code"), 1);
-					drops.Add(new JsonObject { ["item_index"] = 0, ["code"] = I(item, "code"), ["name"] = S(item, "name"), ["description"] = S(item, "description") });
+					AddItem(I(drop, "code"), 1);
 				}
-				AddMoney(I(pop, "$money"));
+				int money = result == 1 ? I(pop, "$money") : 0;
+				AddMoney(money);
 				_p.Remove("$raid");
-				room["status"] = 6;
+				room["status"] = 4;
 				return new JsonObject
 				{
-					["battle_result"] = new JsonObject { ["result"] = 1, ["money"] = I(pop, "$money"), ["drop_items"] = drops },
-					["expeditionResultVO"] = new JsonObject { ["map_name"] = S(pop["enemyUnitVO"], "name"), ["money"] = I(pop, "$money"), ["open_areas"] = new JsonArray() },
+					["battle_result"] = new JsonObject { ["result"] = result, ["money"] = money, ["drop_items"] = drops },
+					["expeditionResultVO"] = new JsonObject { ["map_name"] = S(pop["enemyUnitVO"], "name"), ["money"] = money, ["open_areas"] = new JsonArray() },
 				};
 			};
 		}
@@ -425,7 +428,6 @@ namespace GameServer
 		{
 			Arr(room, "$members").Add(new JsonObject { ["player_id"] = I(p["playerVO"], "id") });
 			room["member_count"] = Arr(room, "$members").Count;
-			p["$room"] = I(room, "id");
 		}
 
 		private JsonObject RaidPlayer(JsonObject p)
@@ -448,14 +450,12 @@ namespace GameServer
 
 		private JsonObject CurrentRoom()
 		{
-			JsonObject room = Find(_w["$rooms"], "id", I(_p, "$room"));
-			return room != null && I(room, "status") <= 3 ? room : null;
+			return Arr(_w, "$rooms").OfType<JsonObject>().FirstOrDefault(r => I(r, "status") <= 3 && Arr(r, "$members").Any(m => I(m, "player_id") == I(PV, "id")));
 		}
 
 		private void LeaveRoom()
 		{
 			JsonObject room = CurrentRoom();
-			_p.Remove("$room");
 			if (room == null)
 			{
 				return;
@@ -469,7 +469,24 @@ namespace GameServer
 			{
 				room["status"] = 5;
 			}
-			Publish("/matching/" + I(room, "id"), new JsonObject { ["type"] = I(room, "status") == 5 ? "status" : "quit", ["matching_id"] = I(room, "id"), ["status"] = I(room, "status"), ["player_id"] = I(PV, "id") });
+			Notify(room, new JsonObject { ["status"] = I(room, "status") });
+		}
+
+		/// <summary>Pushes a room change to its channel (with matching_id and member_count) and the room to /matching_list.</summary>
+		private void Notify(JsonObject room, JsonObject message)
+		{
+			message["matching_id"] = I(room, "id");
+			message["member_count"] = I(room, "member_count");
+			Publish("/matching/" + I(room, "id"), message);
+			Publish("/matching_list", Room(room));
+		}
+
+		/// <summary>The boss's drop as battle result drop_items.</summary>
+		private JsonArray RaidDrops(JsonObject pop)
+		{
+			JsonObject item = I(pop, "$drop_item") == 0 ? null : ItemMaster(I(pop, "$drop_item"));
+			return item == null ? new JsonArray()
+				: new JsonArray(new JsonObject { ["item_index"] = 1, ["code"] = I(item, "code"), ["name"] = S(item, "name"), ["description"] = S(item, "description") });
 		}
 
 		private JsonObject RaidRoom()
@@ -477,11 +494,12 @@ namespace GameServer
 			return Find(_w["$rooms"], "id", I(_p["$raid"], "matching_id")) ?? CurrentRoom();
 		}
 
-		/// <summary>0 IN_RUN, 1 IN_JOIN, 10 NOT_EXIST.</summary>
+		/// <summary>0 IN_RUN, 1 IN_JOIN, 3 BATTLE_FINISH (the battle has its result), 10 NOT_EXIST.</summary>
 		private int RaidMode()
 		{
 			JsonObject raid = _p["$raid"] as JsonObject;
-			return raid == null ? 10 : I(raid, "mode");
+			JsonObject room = raid == null ? null : RaidRoom();
+			return raid == null ? 10 : room != null && room["$battle"] != null && RaidBattleHost.Result(I(room["$battle"], "id")) != 0 ? 3 : I(raid, "mode");
 		}
 
 		private void JoinBattle(JsonObject room)
@@ -504,6 +522,8 @@ namespace GameServer
 			}
 			parties.Add(new JsonObject { ["party_index"] = parties.Count + 1, ["player_id"] = I(PV, "id"), ["player_name"] = S(PV, "name"), ["unitVOs"] = C(units) });
 			_p["$raid"] = new JsonObject { ["matching_id"] = I(room, "id"), ["mode"] = 0 };
+			JsonObject pop = Find(_w["$enemyPops"], "code", I(room, "enemy_pop_code"));
+			RaidBattleHost.Serve(I(battle, "id"), battle, I(pop, "$money"), RaidDrops(pop));
 		}
 	}
 }

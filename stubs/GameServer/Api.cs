@@ -346,15 +346,10 @@ namespace GameServer
 			vo["point"] = I(vo, "point") + chargePoint;
 		}
 
-		/// <summary>Publishes on the push bus (Faye.FayeBus, stubs/Faye) when it is there; found by name.</summary>
+		/// <summary>Publishes on the push bus (Faye.FayeBus, stubs/Faye).</summary>
 		private static void Publish(string channel, JsonNode message)
 		{
-			Type bus = Type.GetType("Faye.FayeBus, Stubs");
-			System.Reflection.MethodInfo publish = bus == null ? null : bus.GetMethod("Publish", new[] { typeof(string), typeof(string) });
-			if (publish != null)
-			{
-				publish.Invoke(null, new object[] { channel, Strip(C(message)).ToJsonString() });
-			}
+			Faye.FayeBus.Publish(channel, Strip(C(message)).ToJsonString());
 		}
 
 		// ---- asset bundles ----

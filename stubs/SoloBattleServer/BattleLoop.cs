@@ -154,6 +154,14 @@ namespace Jalriren.Battle.Solo
 			}
 		}
 
+		/// <summary>Adds the player units of a setup that the battle doesn't have yet (a raid member joining).</summary>
+		public void Join(string setupJson)
+		{
+			BattleLoop joined = new BattleLoop();
+			joined.Load(setupJson);
+			players.AddRange(joined.players.Where(p => !players.Any(q => q.battle_index == p.battle_index)));
+		}
+
 		public void Command(string json)
 		{
 			JsonNode cmd = JsonNode.Parse(json);
