@@ -107,8 +107,8 @@ namespace Jalriren.SceneController
 				// Cast to AssetBundleDownloadSceneController and calls
 				// BuildLoadAssetBundleNameList, names that differ from this class and its
 				// BuildLoadAsseBundleNameList.
-				var sceneController = c as AssetBundleDownloadSceneController;
-				sceneController.BuildLoadAssetBundleNameList();
+				var sceneController = c as AssetBundleFirstDownloadSceneController;
+				sceneController.BuildLoadAsseBundleNameList();
 			}, (SceneControllerBase c) =>
 			{
 				var sceneController = c as AssetBundleFirstDownloadSceneController;

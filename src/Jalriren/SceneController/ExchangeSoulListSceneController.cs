@@ -28,7 +28,7 @@ namespace Jalriren.SceneController
 
 		[SerializeField] private BalloonMove balloonMove;
 		[SerializeField] private Text _balloonSerif;
-		[SerializeField] private ExchangeItemListScrollView _exchangeItemListScrollView;
+		[SerializeField] private ExchangeSoulListScrollView _exchangeItemListScrollView;
 
 		[SerializeField] private GameObject _itemIconTexturesPrefab;
 		private ItemIconTextures _itemIconTextures;

@@ -22,7 +22,7 @@ namespace Jalriren.SceneController
         /// </summary>
         const int MAX_EQUIPABLE_NUM = 3;
 
-        private string _returnScene = SceneName.PARTY_LIST;
+        private string _returnScene = SceneName.PartyList;
 
         private UnitVO _unitVO;
         private int _currentUnitIndex; // 現在のユニットVOのインデックス
@@ -76,7 +76,7 @@ namespace Jalriren.SceneController
 
         public override string sceneName
         {
-            get { return SceneName.PASSIVE_ABILITY_CHANGE; }
+            get { return SceneName.PassiveAbilityChange; }
         }
 
         protected override void Awake()
@@ -122,7 +122,7 @@ namespace Jalriren.SceneController
         }
         private void OnClickReturnButton()
         {
-            if (_returnScene == SceneName.PARTY_LIST)
+            if (_returnScene == SceneName.PartyList)
             {
                 LoadPartyList();
             }
@@ -171,7 +171,7 @@ namespace Jalriren.SceneController
                 () =>
                 {
                     SceneLoader.Instance.LoadSceneAsync(
-                        SceneName.PARTY_LIST,
+                        SceneName.PartyList,
                         (controller) =>
                         {
                             PartyListSceneController casted_controller = controller as PartyListSceneController;
@@ -464,7 +464,7 @@ namespace Jalriren.SceneController
                     () =>
                     {
                         SceneLoader.Instance.LoadSceneAsync(
-                            SceneName.ACTIVE_ABILITY_CHANGE,
+                            SceneName.ActiveAbilityChange,
                             (controller) =>
                             {
                                 var casted_controller = controller as ActiveAbilityChangeSceneController;

@@ -38,9 +38,9 @@ namespace Jalriren.UI
 			this._inEquipSlot = inEquipSlot;
 		}
 
-		public void SetDragIcon(System.Action onStartDragCallBack = null, System.Action onEndDragCallBack = null, bool attach = false)
+		public void SetDragIcon(System.Action onClick = null, System.Action onRelease = null, bool release_Immediately = false)
 		{
-			Initialize(onStartDragCallBack, onEndDragCallBack, attach);
+			Initialize(onClick, onRelease, release_Immediately);
 		}
 
 		#region Override

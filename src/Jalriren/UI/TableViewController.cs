@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -89,12 +92,32 @@ namespace Jalriren.UI
 			go.name = "Cell" + index;
 			go.transform.SetParent(scrollRect.content, false);
 			go.SetActive(true);
-			TableViewCell<T> cell = go.GetComponent<TableViewCell<T>>();
-			if (cell == null)
+			TableViewCell<T>[] found = go.GetComponentsInChildren<TableViewCell<T>>(true);
+			if (found.Length > 0)
 			{
-				cell = go.AddComponent<TableViewCell<T>>();
+				return found[0];
 			}
-			return cell;
+			// A blank prefab holds no row yet: give it the row class written for T.
+			MethodInfo add = typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes).MakeGenericMethod(CellType());
+			return (TableViewCell<T>)add.Invoke(go, null);
 		}
+
+		/// <summary>
+		/// The row class for T: the first concrete TableViewCell&lt;T&gt; subclass by name, else the base.
+		/// </summary>
+		private static Type CellType()
+		{
+			if (_cellType == null)
+			{
+				_cellType = typeof(TableViewCell<T>).Assembly.GetTypes()
+					.Where(t => !t.IsAbstract && typeof(TableViewCell<T>).IsAssignableFrom(t))
+					.OrderBy(t => t == typeof(TableViewCell<T>) ? 1 : 0)
+					.ThenBy(t => t.FullName, StringComparer.Ordinal)
+					.First();
+			}
+			return _cellType;
+		}
+
+		private static Type _cellType;
 	}
 }

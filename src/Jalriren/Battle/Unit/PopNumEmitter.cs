@@ -29,7 +29,7 @@ namespace Jalriren.Battle.Unit
         {
             if (_asset == null)
             {
-                throw new Exception("[PopNumEmitter.PopDamage] _asset == null");
+                throw new System.Exception("[PopNumEmitter.PopDamage] _asset == null");
             }
 
             // 単なるDamageポップアップの親となるGOを作成する
@@ -69,7 +69,7 @@ namespace Jalriren.Battle.Unit
         {
             if ( _asset == null )
             {
-                throw new Exception( "[PopNumEmitter.PopRecoveryHP] _asset == null" );
+                throw new System.Exception( "[PopNumEmitter.PopRecoveryHP] _asset == null" );
             }
 
             // 単なる回復ポップアップの親となるGOを作成する
@@ -93,7 +93,7 @@ namespace Jalriren.Battle.Unit
         {
             if (_asset == null)
             {
-                throw new Exception("[PopNumEmitter.PopRecoveryMP] _asset == null");
+                throw new System.Exception("[PopNumEmitter.PopRecoveryMP] _asset == null");
             }
 
             // 単なる回復ポップアップの親となるGOを作成する

@@ -404,7 +404,7 @@ namespace Jalriren.Battle.Unit
                 }
                 else
                 {
-                    throw new Exception("unknown BattleUnit.");
+                    throw new System.Exception("unknown BattleUnit.");
                 }
 
                 // モデルにも反映

@@ -52,10 +52,10 @@ namespace Scenes.UnitMenu.PassiveAbilitiesList
 		#endregion
 
 		#region ListItemBase Functions
-		public void SetData (PassiveAbilityVO passiveAbilityVO,bool inEquipmentObject)
+		public void SetData (PassiveAbilityVO passiveAbilityVO,bool longTappable = false)
 		{
 			_passiveAbilityVO = passiveAbilityVO;
-			_inEquippingObject = inEquipmentObject;
+			_inEquippingObject = longTappable;
 			var nameText = this.transform.FindDeep("PassiveAbilityNameText").GetComponent<Text>();
 			// A null VO stands for an empty row and shows placeholder text.
 			nameText.text = _passiveAbilityVO == null ? "装備していません" : _passiveAbilityVO.name;
