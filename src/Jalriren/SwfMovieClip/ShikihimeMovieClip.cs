@@ -1,0 +1,9 @@
+namespace Jalriren.SwfMovieClip
+{
+	/// <summary>
+	/// A shikihime's chip.
+	/// </summary>
+	public class ShikihimeMovieClip : UnitMovieClip
+	{
+	}
+}
