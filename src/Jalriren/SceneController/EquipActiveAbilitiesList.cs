@@ -138,7 +138,7 @@ namespace Jalriren.SceneController
 			Transform dragIcon = Instantiate(_activeDragIconPrefab).transform;
 			dragIcon.SetParent(equipsListGO.transform,false);
 			ActiveAbilityDragIcon dragIconScript = dragIcon.GetComponent<ActiveAbilityDragIcon>();
-			dragIconScript.SetData(activeAbilityVO,iconTexture, skillIconAsset,_unitVO.AbleToSetActiveAbilityCheck(activeAbilityVO),slotIndex: -1);
+			dragIconScript.SetData(activeAbilityVO,iconTexture, skillIconAsset,_unitVO.AbleToSetActiveAbilityCheck(activeAbilityVO),inEquipSlot: -1);
 			dragIconScript.SetDragIcon (
 				onClick: () => { 
 					SetVibrationFrameActive(dragIconScript);

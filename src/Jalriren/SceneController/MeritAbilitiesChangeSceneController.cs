@@ -188,7 +188,7 @@ namespace Jalriren.SceneController {
 
 				// The icon is looked up by its asset bundle path, so BuildLoadAsseBundleNameList
 				// must have queued that path or the lookup fails.
-				listItemScript.SetData (meritActiveAbilityVO, _unitVO.merit_exp, assetBundleNameToAssetMap [meritActiveAbilityVO.currentAbility.icon_image_path], _skillIconAsset);
+				listItemScript.SetData (meritActiveAbilityVO, _unitVO.merit_exp, (Texture2D)assetBundleNameToAssetMap [meritActiveAbilityVO.currentAbility.icon_image_path], _skillIconAsset);
 				_meritAbilitiesListItemList.Add (listItemScript);
                 
 				listItemScript.onClick = (argMeritActiveAbilityVO, listItemTransform) => {
@@ -254,7 +254,7 @@ namespace Jalriren.SceneController {
 			for (int i = 0; i < _meritAbilityVO.active_abilities.Count; i++) {
 				
 				var meritActiveAbilityVO = _meritAbilityVO.active_abilities[i];
-				_meritAbilitiesListItemList[i].SetData(meritActiveAbilityVO, _unitVO.merit_exp, assetBundleNameToAssetMap [meritActiveAbilityVO.currentAbility.icon_image_path], _skillIconAsset);
+				_meritAbilitiesListItemList[i].SetData(meritActiveAbilityVO, _unitVO.merit_exp, (Texture2D)assetBundleNameToAssetMap [meritActiveAbilityVO.currentAbility.icon_image_path], _skillIconAsset);
 			}
 		}
 
