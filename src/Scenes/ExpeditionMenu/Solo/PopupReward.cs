@@ -1,7 +1,7 @@
 using System.Linq;
 using Jalriren.Core;
 using Jalriren.VO;
-using Jalriren.VO.SoloBattleRewardVO;
+using static Jalriren.VO.SoloBattleRewardVO;
 using UnityEngine;
 using UnityEngine.UI;
 
