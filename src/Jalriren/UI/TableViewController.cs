@@ -111,8 +111,8 @@ namespace Jalriren.UI
 			{
 				_cellType = typeof(TableViewCell<T>).Assembly.GetTypes()
 					.Where(t => !t.IsAbstract && typeof(TableViewCell<T>).IsAssignableFrom(t))
-					.OrderBy(t => t == typeof(TableViewCell<T>) ? 1 : 0)
-					.ThenBy(t => t.FullName, StringComparer.Ordinal)
+					.OrderBy(t => t.FullName, StringComparer.Ordinal)
+					.DefaultIfEmpty(typeof(TableViewCell<T>))
 					.First();
 			}
 			return _cellType;
