@@ -104,9 +104,7 @@ namespace Jalriren.SceneController
 		{
 			SceneLoader.Instance.LoadSceneAsync("AssetBundleFirstDownload", (SceneControllerBase c) =>
 			{
-				// Cast to AssetBundleDownloadSceneController and calls
-				// BuildLoadAssetBundleNameList, names that differ from this class and its
-				// BuildLoadAsseBundleNameList.
+				// Queues this scene's own bundles (the opening movie) before they load.
 				var sceneController = c as AssetBundleFirstDownloadSceneController;
 				sceneController.BuildLoadAsseBundleNameList();
 			}, (SceneControllerBase c) =>
