@@ -16,6 +16,16 @@ namespace Jalriren.UI
 		[SerializeField]
 		private Text _statusText;
 
+		private static readonly Dictionary<string, string> LABELS = new Dictionary<string, string>
+		{
+			{ "max_hp", "HP" }, { "max_mp", "MP" }, { "strength", "筋力" }, { "dexterity", "器用さ" },
+			{ "intellect", "知力" }, { "mind", "精神力" }, { "agility", "素早さ" },
+		};
+		private static readonly Dictionary<string, string> ATTRS = new Dictionary<string, string>
+		{
+			{ "1", "打撃" }, { "2", "斬撃" }, { "3", "刺突" }, { "10", "火" }, { "11", "水" }, { "12", "風" }, { "20", "聖" }, { "21", "呪" },
+		};
+
 		public int displayStatusType { get; private set; }
 
 		public void Initialize(DetailStatusesVO statuses, DetailStatusesVO compareWith = null, int displayStatusType = 0)
@@ -27,21 +37,18 @@ namespace Jalriren.UI
 				return;
 			}
 			StringBuilder builder = new StringBuilder();
+			Dictionary<string, int> compared = compareWith == null ? null : ReadStatuses(compareWith);
 			foreach (KeyValuePair<string, int> status in ReadStatuses(statuses))
 			{
-				int diff = 0;
-				if (compareWith != null)
-				{
-					diff = status.Value - ReadStatuses(compareWith)[status.Key];
-				}
+				int diff = compared == null ? 0 : status.Value - compared[status.Key];
 				string diffText = diff == 0 ? "" : (diff > 0 ? " (+" + diff + ")" : " (" + diff + ")");
 				if (displayStatusType == 1)
 				{
-					builder.AppendLine(status.Key + " " + (diff >= 0 ? "+" : "") + diff);
+					builder.AppendLine(Label(status.Key) + " " + (diff >= 0 ? "+" : "") + diff);
 				}
 				else
 				{
-					builder.AppendLine(status.Key + " " + status.Value + diffText);
+					builder.AppendLine(Label(status.Key) + " " + status.Value + diffText);
 				}
 			}
 			_statusText.text = builder.ToString().TrimEnd();
@@ -50,6 +57,26 @@ namespace Jalriren.UI
 		public void ClearAllInfo()
 		{
 			_statusText.text = "";
+		}
+
+		/// <summary>
+		/// "offense_attr10" reads 攻撃-火, "max_hp" HP.
+		/// </summary>
+		private static string Label(string field)
+		{
+			string label;
+			if (LABELS.TryGetValue(field, out label))
+			{
+				return label;
+			}
+			foreach (string kind in new string[] { "offense_attr", "defense_attr" })
+			{
+				if (field.StartsWith(kind) && ATTRS.TryGetValue(field.Substring(kind.Length), out label))
+				{
+					return (kind == "offense_attr" ? "攻撃-" : "防御-") + label;
+				}
+			}
+			return field;
 		}
 
 		private static Dictionary<string, int> ReadStatuses(DetailStatusesVO vo)
