@@ -104,7 +104,7 @@ namespace Jalriren.SceneController
 		{
 			SceneLoader.Instance.LoadSceneAsync("AssetBundleFirstDownload", (SceneControllerBase c) =>
 			{
-				// Queues this scene's own bundles (the opening movie) before they load.
+				// Queues the "opening_movie" bundle that Init's _onLoadBGM reads.
 				var sceneController = c as AssetBundleFirstDownloadSceneController;
 				sceneController.BuildLoadAsseBundleNameList();
 			}, (SceneControllerBase c) =>
