@@ -95,4 +95,20 @@ public static class GameObjectExtensions
     {
         return self == null ? null : FindDeep(self.gameObject, name, includeInactive);
     }
+
+    /// <summary>
+    /// The object's RectTransform (its transform, as UI objects have).
+    /// </summary>
+    public static RectTransform GetRectTransform(this GameObject self)
+    {
+        return self.transform as RectTransform;
+    }
+
+    /// <summary>
+    /// The RectTransform of the component's object.
+    /// </summary>
+    public static RectTransform GetRectTransform(this Component self)
+    {
+        return self.transform as RectTransform;
+    }
 }
