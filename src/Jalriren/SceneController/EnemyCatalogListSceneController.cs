@@ -38,6 +38,12 @@ namespace Jalriren.SceneController
 
         public static void Load()
         {
+            App.proxy.enemyCatalogProxy.Load((areaVOs, enemyCatalogVOs) =>
+            {
+                SceneLoader.Instance.LoadSceneAsync("EnemyCatalogList",
+                    (controller) => (controller as EnemyCatalogListSceneController).BuildLoadAsseBundleNameList(enemyCatalogVOs),
+                    (controller) => (controller as EnemyCatalogListSceneController).Initialize(areaVOs, enemyCatalogVOs));
+            });
         }
 
         protected override void Awake()
