@@ -68,6 +68,7 @@ namespace Jalriren.Proxy
 			if (unit == null)
 			{
 				unit = JsonHelper.To<UnitVO>(json);
+				unit.isOwn = true;
 				OwnUnits.Add(unit);
 			}
 			else
@@ -107,7 +108,10 @@ namespace Jalriren.Proxy
 			var party = new List<UnitVO>();
 			for (int i = 0; array != null && array.IsArray && i < array.Count; i++)
 			{
-				party.Add(JsonHelper.Bool(array[i], "isOwn", true) ? MergeUnit(array[i]) : JsonHelper.To<UnitVO>(array[i]));
+				bool isOwn = JsonHelper.Bool(array[i], "isOwn", true);
+				UnitVO unit = isOwn ? MergeUnit(array[i]) : JsonHelper.To<UnitVO>(array[i]);
+				unit.isOwn = isOwn;
+				party.Add(unit);
 			}
 			return party;
 		}

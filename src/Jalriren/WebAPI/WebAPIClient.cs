@@ -48,6 +48,7 @@
 // mail/send                        player_id, subject, body, important              -
 // matching/open_possible_enemies   kind (0 host, 1 join)                            matchingVOs
 // matching/rooms                   enemy_pop_code                                   matchingVOs
+// matching/create                  enemy_pop_code, party_index                      matchingVO (the room-creation call; the owner's room)
 // matching/join                    matching_id                                      matchingVO | error_reason (1-5)
 // matching/poll, matching/quit     -                                                -
 //   (a matching VO: MatchingVO's fields, status int, players [PlayerVO], raidPlayers [{playerVO, partyUnitVOs}],
@@ -55,7 +56,7 @@
 // passive/load                     -                                                passiveAbilityVOs, passiveStatusVOs
 // payment_shop/buy_information     -                                                buyInformationVO
 // payment_shop/item                item_code                                        paymentShopVO
-// player/load_self                 -                                                playerVO
+// player/load_self                 -                                                playerVO (gaps/04 §5 calls it player/self)
 // player/new_arrival               -                                                newArrivalVO
 // player/received_friend_gacha_point -                                              rceivedFriendGachaPointVO
 // player/can_restart               -                                                solo_flg, raid_flg
