@@ -242,7 +242,7 @@ namespace Jalriren.Json
 				copy.SetJsonType(JsonType.Object);
 				foreach (string key in json.Keys)
 				{
-					if (json[key] == null || Array.IndexOf(skipKeys, key) >= 0) continue;
+					if (json[key] == null || System.Array.IndexOf(skipKeys, key) >= 0) continue;
 					copy[key] = Clean(json[key], new string[0]);
 				}
 				return copy;

@@ -9,15 +9,11 @@ namespace Jalriren.Proxy
 {
 	/// <summary>
 	/// The inventory: loads the bag and the important items into App.core (souls are items of type 400
-	/// among them), loads the equipment list, and answers held counts from what is loaded.
+	/// among them), loads the equipment list into App.core.equipmentVOs (unit details do not include
+	/// equipment), and answers held counts from what is loaded.
 	/// </summary>
 	public class InventoryProxy : ProxyBase
 	{
-		/// <summary>
-		/// The equipment of the last LoadAllEquipments (unit details do not include equipment).
-		/// </summary>
-		public List<EquipmentVO> equipmentVOs = new List<EquipmentVO>();
-
 		public void LoadInventory(Action callback)
 		{
 			ReloadInventory(callback);
@@ -27,7 +23,7 @@ namespace Jalriren.Proxy
 		{
 			Request("inventory/equipments", null, body =>
 			{
-				equipmentVOs = JsonHelper.ToList<EquipmentVO>(body, "equipmentVOs");
+				App.core.equipmentVOs = JsonHelper.ToList<EquipmentVO>(body, "equipmentVOs");
 				Call(callback);
 			});
 		}

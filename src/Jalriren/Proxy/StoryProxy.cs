@@ -1,27 +1,23 @@
 using System;
 using System.Collections.Generic;
 using LitJson;
+using Jalriren.Core;
 using Jalriren.Json;
 using Jalriren.VO;
 
 namespace Jalriren.Proxy
 {
 	/// <summary>
-	/// Stories: the story list (kept in storyVOs) and one story with its scenes; the first read of a
+	/// Stories: the story list (into App.core.storyVOs) and one story with its scenes; the first read of a
 	/// story marks it read on the server (open_areas and is_achieve_reward are filled that once).
 	/// </summary>
 	public class StoryProxy : ProxyBase
 	{
-		/// <summary>
-		/// The stories of the last LoadList.
-		/// </summary>
-		public List<StoryVO> storyVOs = new List<StoryVO>();
-
 		public void LoadList(Action callback)
 		{
 			Request("story/list", null, body =>
 			{
-				storyVOs = JsonHelper.ToList<StoryVO>(body, "storyVOs");
+				App.core.storyVOs = JsonHelper.ToList<StoryVO>(body, "storyVOs");
 				Call(callback);
 			});
 		}

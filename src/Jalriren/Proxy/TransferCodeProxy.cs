@@ -24,7 +24,7 @@ namespace Jalriren.Proxy
 			Request("transfer_code/check", Args("code", code, "password", password), body =>
 			{
 				Status status;
-				if (!Enum.TryParse(JsonHelper.Str(body, "status", "error"), out status))
+				if (!System.Enum.TryParse(JsonHelper.Str(body, "status", "error"), out status))
 				{
 					status = Status.error;
 				}

@@ -182,7 +182,7 @@ namespace Jalriren.WebAPI
 			if (value == null) return "";
 			if (value is string) return (string)value;
 			if (value is bool) return (bool)value ? "true" : "false";
-			if (value is IConvertible) return Convert.ToString(value, CultureInfo.InvariantCulture);
+			if (value is IConvertible) return System.Convert.ToString(value, CultureInfo.InvariantCulture);
 			return JsonMapper.ToJson(value);
 		}
 
