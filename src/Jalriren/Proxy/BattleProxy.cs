@@ -53,7 +53,8 @@ namespace Jalriren.Proxy
 		}
 
 		/// <summary>
-		/// Fetches the end of the current battle into currentBattleVO.battleResultVO and expeditionResultVO.
+		/// Fetches the end of the current battle into currentBattleVO.battleResultVO and expeditionResultVO;
+		/// the credited rewards are read back (player and bag) before the callback.
 		/// </summary>
 		public void Finish(Action callback)
 		{
@@ -69,7 +70,7 @@ namespace Jalriren.Proxy
 					App.core.currentBattleVO.battleResultVO = result == null ? null : new BattleResultVO(result);
 					App.core.currentBattleVO.expeditionResultVO = JsonHelper.Read<ExpeditionResultVO>(body, "expeditionResultVO");
 				}
-				Call(callback);
+				ReloadPlayer(() => ReloadInventory(callback));
 			});
 		}
 

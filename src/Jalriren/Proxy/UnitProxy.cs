@@ -161,7 +161,7 @@ namespace Jalriren.Proxy
 		/// </summary>
 		public void LoadMeritAbility(UnitVO unitVO, Action<MeritAbilityVO> callback)
 		{
-			Request("unit/merit_ability", Args("unit_id", unitVO.id), body =>
+			Request("unit/merit_abilities", Args("unit_id", unitVO.id), body =>
 			{
 				MeritAbilityVO vo = JsonHelper.Read<MeritAbilityVO>(body, "meritAbilityVO") ?? new MeritAbilityVO();
 				_meritUnits[vo] = unitVO;

@@ -99,7 +99,7 @@
 // unit/update_passive_abilities    unit_id, codes ([code] as JSON)                  unitVO
 // unit/unset_passive_abilities     unit_id                                          unitVO
 // unit/merit_bonus                 unit_id                                          meritBonusVO (load call of the absent merit screens)
-// unit/merit_ability               unit_id                                          meritAbilityVO (same)
+// unit/merit_abilities             unit_id                                          meritAbilityVO (same)
 // unit/gain_merit_bonus            unit_id, attr                                    unitVO, meritBonusVO
 // unit/gain_merit_ability          unit_id, job_code, code                          unitVO, meritAbilityVO
 // unit/lose_merit_ability          unit_id, job_code, code                          unitVO, meritAbilityVO
