@@ -163,9 +163,23 @@ namespace Jalriren.Proxy
 				BagVO bagVO = App.core.bagVO ?? new BagVO();
 				List<ItemVO> oldItems = bagVO.itemVOs;
 				JsonHelper.Merge(bagVO, bag);
-				bagVO.itemVOs = MergeItems(oldItems, JsonHelper.Get(bag, "itemVOs"));
+				List<ItemVO> important;
+				if (JsonHelper.Has(bag, "itemVOs"))
+				{
+					bagVO.itemVOs = MergeItems(oldItems, JsonHelper.Get(bag, "itemVOs"));
+					important = MergeItems(App.core.importantItemVOs, JsonHelper.Get(body, "importantItemVOs"));
+				}
+				else
+				{
+					// Every held item came in one list: the bag keeps the consumables.
+					var held = new List<ItemVO>(oldItems ?? new List<ItemVO>());
+					held.AddRange(App.core.importantItemVOs ?? new List<ItemVO>());
+					important = MergeItems(held, JsonHelper.Get(body, "importantItemVOs"));
+					bagVO.itemVOs = important.FindAll(i => !i.important_item);
+					important = important.FindAll(i => i.important_item);
+				}
 				App.core.bagVO = bagVO;
-				App.core.importantItemVOs = MergeItems(App.core.importantItemVOs, JsonHelper.Get(body, "importantItemVOs"));
+				App.core.importantItemVOs = important;
 				Call(callback);
 			});
 		}

@@ -34,7 +34,7 @@
 // friend/send_offer                player_id                                        -
 // friend/raid_candidates           matching_id                                      friendCandidateVOs, friend_count, friend_max_count
 // housing/garden_objects           -                                                gardenObjectVOs
-// inventory/load                   -                                                bagVO, importantItemVOs
+// inventory/load                   -                                                bagVO (its itemVOs: the bag items), importantItemVOs (or every item here, split by important_item)
 // inventory/equipments             -                                                equipmentVOs
 // item/use_to_player               item_code, num                                   playerVO
 // item/use_to_unit                 item_code, unit_id, num                          exp, unitVO, levelUpResultUnitVO|null
