@@ -33,7 +33,7 @@ namespace Jalriren.Proxy
 		/// </summary>
 		public void create(int enemyPopCode, int partyIndex, Action<MatchingVO> callback, Action<WWW> onError)
 		{
-			Request("matching/create", Args("enemy_pop_code", enemyPopCode, "party_index", partyIndex), body =>
+			Request("matching/create", Args("enemy_pop_code", enemyPopCode, "party_index", PartyIndex(partyIndex)), body =>
 			{
 				App.core.currentMatchingVO = JsonHelper.ToMatchingVO(JsonHelper.Get(body, "matchingVO"));
 				callback(App.core.currentMatchingVO);

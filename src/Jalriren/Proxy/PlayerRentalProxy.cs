@@ -26,7 +26,7 @@ namespace Jalriren.Proxy
 		public void setFieldParty(int partyIndex, PlayerRentalVO helper, int areaCode, Action<List<UnitVO>> callback)
 		{
 			int helperId = helper == null ? 0 : helper.player_id;
-			Request("player_rental/set_field_party", Args("party_index", partyIndex, "helper_player_id", helperId, "area_code", areaCode), body =>
+			Request("player_rental/set_field_party", Args("party_index", PartyIndex(partyIndex), "helper_player_id", helperId, "area_code", areaCode), body =>
 			{
 				List<UnitVO> party = MergeFieldParty(JsonHelper.Get(body, "unitVOs"));
 				App.core.fieldPartyUnitVOs = party;

@@ -34,6 +34,24 @@ namespace Jalriren.Proxy
 			return args;
 		}
 
+		/// <summary>
+		/// The party list of the last party answer (unit/parties and the party updates).
+		/// </summary>
+		protected static List<PartyVO> parties;
+
+		/// <summary>
+		/// The screens name a party by its position in the party list (the carousel index, 0-based);
+		/// the server by PartyVO.index. Without a loaded list the index is taken as position + 1.
+		/// </summary>
+		protected static int PartyIndex(int position)
+		{
+			if (parties != null && position >= 0 && position < parties.Count)
+			{
+				return parties[position].index;
+			}
+			return position + 1;
+		}
+
 		protected static void Call(Action callback)
 		{
 			if (callback != null)

@@ -52,9 +52,12 @@ namespace Jalriren.Proxy
 			PartyRequest("unit/parties", null, callback, onError);
 		}
 
+		/// <summary>
+		/// partyIndex: the party's position in the list (sent as its PartyVO.index).
+		/// </summary>
 		public void UpdateCurrentParty(int partyIndex, Action<List<PartyVO>> callback)
 		{
-			PartyRequest("unit/update_current_party", Args("party_index", partyIndex), callback, null);
+			PartyRequest("unit/update_current_party", Args("party_index", PartyIndex(partyIndex)), callback, null);
 		}
 
 		/// <summary>
@@ -67,7 +70,7 @@ namespace Jalriren.Proxy
 
 		public void UpdateSupportUnitID(int partyIndex, int unitId, Action<List<PartyVO>> callback)
 		{
-			PartyRequest("unit/update_support_unit", Args("party_index", partyIndex, "unit_id", unitId), callback, null);
+			PartyRequest("unit/update_support_unit", Args("party_index", PartyIndex(partyIndex), "unit_id", unitId), callback, null);
 		}
 
 		public void LoadHeroineAllJobs(Action<List<JobMasterVO>> callback)
@@ -253,7 +256,11 @@ namespace Jalriren.Proxy
 
 		static void PartyRequest(string endpoint, Dictionary<string, object> args, Action<List<PartyVO>> callback, Action<WWW> onError)
 		{
-			Request(endpoint, args, body => callback(JsonHelper.ToList<PartyVO>(body, "partyVOs")), onError);
+			Request(endpoint, args, body =>
+			{
+				parties = JsonHelper.ToList<PartyVO>(body, "partyVOs");
+				callback(parties);
+			}, onError);
 		}
 	}
 }

@@ -1,8 +1,9 @@
 // Web API contract (the server stand-in follows it). Every call: POST <server>/api/<endpoint>, WWWForm
 // fields; `token` (Jalriren.Auth.AuthToken.token) on every call but server/access_point, auth/*,
 // transfer_code/check. Values: ints and strings as text, bools "true"/"false", lists and dictionaries
-// as JSON. Answer: {"response":{"head":{"status":0,"message":""},"body":{...}}}; an error is HTTP 4xx/5xx
-// and/or status != 0 with a message. Body keys are VO field names; [X] = list of X.
+// as JSON; party_index is the party's PartyVO.index (the screens' 0-based list position is converted).
+// Answer: {"response":{"head":{"status":0,"message":""},"body":{...}}}; an error is HTTP 4xx/5xx and/or
+// status != 0 with a message. Body keys are VO field names; [X] = list of X.
 //
 // endpoint                         request fields                                   body keys
 // server/access_point              version, build                                   access_point
