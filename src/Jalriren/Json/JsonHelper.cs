@@ -179,11 +179,16 @@ namespace Jalriren.Json
 			object fresh = JsonMapper.ToObject(Clean(json, new string[0]).ToJson(), type);
 			foreach (string key in json.Keys)
 			{
+				FieldInfo field = type.GetField(key, BindingFlags.Public | BindingFlags.Instance);
 				if (json[key] == null)
 				{
+					// null clears a reference member (an unequipped slot); value members keep theirs.
+					if (field != null && !field.IsInitOnly && !field.FieldType.IsValueType)
+					{
+						field.SetValue(target, null);
+					}
 					continue;
 				}
-				FieldInfo field = type.GetField(key, BindingFlags.Public | BindingFlags.Instance);
 				if (field != null && !field.IsInitOnly && !field.IsLiteral)
 				{
 					field.SetValue(target, MergeValue(field.GetValue(target), field.GetValue(fresh), json[key]));
