@@ -123,24 +123,18 @@ namespace Jalriren.WebAPI
 	/// </summary>
 	public static class WebAPIClient
 	{
-		/// <summary>
-		/// The server chosen at login (ServerConfig.GetAccessPoint); null means ServerConfig.authServer.
-		/// </summary>
-		public static string accessPoint;
-
 		static readonly HashSet<string> _noTokenEndpoints = new HashSet<string> {
 			"server/access_point", "auth/create", "auth/login", "auth/debug_login", "transfer_code/check"
 		};
 
 		static MonoBehaviour _runner;
 
-		public static string baseUrl
+		/// <summary>
+		/// The server of this session: ServerConfig.authServer, which login points at the access point.
+		/// </summary>
+		static string baseUrl
 		{
-			get
-			{
-				string url = string.IsNullOrEmpty(accessPoint) ? ServerConfig.Instance.authServer : accessPoint;
-				return (url ?? "").TrimEnd('/');
-			}
+			get { return (ServerConfig.Instance.authServer ?? "").TrimEnd('/'); }
 		}
 
 		/// <summary>
