@@ -318,22 +318,6 @@ namespace Jalriren.Json
 		}
 
 		/// <summary>
-		/// GameInfoVO: active_abilities (by ability kind) and soulItemMasters (by item code) are
-		/// int-keyed; both accept an object keyed by the number or an array.
-		/// </summary>
-		public static GameInfoVO ToGameInfoVO(JsonData json)
-		{
-			if (json == null)
-			{
-				return null;
-			}
-			GameInfoVO vo = To<GameInfoVO>(json, "active_abilities", "soulItemMasters");
-			vo.active_abilities = ToIntDictionary<ActiveAbilityMasterVO>(Get(json, "active_abilities"), "kind");
-			vo.soulItemMasters = ToIntDictionary<ItemVO>(Get(json, "soulItemMasters"), "code");
-			return vo;
-		}
-
-		/// <summary>
 		/// Mails sorted by sort_key, newest first (as MailVO.sort_key_Descending orders them, also for
 		/// keys beyond int), then mapped.
 		/// </summary>
