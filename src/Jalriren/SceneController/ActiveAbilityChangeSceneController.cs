@@ -158,7 +158,7 @@ namespace Jalriren.SceneController
       // Any unsaved AI or skill edit asks first: yes saves and then continues, no drops the edits
       // and continues.
       if (this._isChangeAI || this._isChangeSkill)
-        WindowManager.OpenWithModal((Window) YesNoWindow.Build(string.Empty, "変更内容が保存されていません。\n保存しますか？", (Action) (() => this.Save(callback)), callback));
+        WindowManager.OpenWithModal((WindowBase) YesNoWindow.Build(string.Empty, "変更内容が保存されていません。\n保存しますか？", (Action) (() => this.Save(callback)), callback));
       else
         callback();
     }
@@ -447,7 +447,7 @@ namespace Jalriren.SceneController
       go.FindDeep("SetSkillNumValue", true).GetComponent<Text>().text = ActiveAbilityVO.GetEquipSkillsNum(this._unitVO).ToString() + "/" + (object) this._unitVO.skill_limit_count;
     }
 
-    public void OnClickSortButton() => WindowManager.OpenWithModal((Window) ActiveAbilitySortWindow.Build((Action<int, string>) ((selectedSortType, selectedSortLabel) =>
+    public void OnClickSortButton() => WindowManager.OpenWithModal((WindowBase) ActiveAbilitySortWindow.Build((Action<int, string>) ((selectedSortType, selectedSortLabel) =>
     {
       this._currentSortType = selectedSortType;
       this.SetSortButtonLabel(selectedSortLabel);
@@ -466,7 +466,7 @@ namespace Jalriren.SceneController
       changeSceneController.Initialize(this._unitVO, this._unitVOList, this._returnScene);
     }))))));
 
-    public void OnClickUnSetAllActiveAbilityButton() => WindowManager.OpenWithModal((Window) YesNoWindow.Build("確認", "セットされている技・術を\n全て外しますか？", (Action) (() => this.UnSetAllActiveAbility())));
+    public void OnClickUnSetAllActiveAbilityButton() => WindowManager.OpenWithModal((WindowBase) YesNoWindow.Build("確認", "セットされている技・術を\n全て外しますか？", (Action) (() => this.UnSetAllActiveAbility())));
 
     private void UpdateAllAbility(Action onFinish = null) => App.proxy.unitProxy.UpdateAllActiveAbility(this.GetPostToServerDictonary(), this._unitVO, (Action) (() =>
     {

@@ -149,13 +149,13 @@ namespace Jalriren.SceneController
 					}, (controller) => {
 						var m = controller as MeritTypeSelectSceneController;
 						m.Initialize(this._unitVO);
-					}, autoShow: true);
+					}, useAnimation: true);
 				} else {
 					SceneLoader.Instance.LoadSceneAsync("MeritUnitSelect", (controller) => {
 						var m = controller as MeritUnitSelectSceneController;
 						m.BuildLoadAsseBundleNameList();
 					}, (controller) => {
-					}, autoShow: true);
+					}, useAnimation: true);
 				}
 			};
         }
@@ -418,7 +418,7 @@ namespace Jalriren.SceneController
 					var m = controller as MeritStatusesChangeSceneController;
 					m.BuildLoadAsseBundleNameList(this._unitVO);
 				}, (controller) => {
-				}, autoShow: true);
+				}, useAnimation: true);
 			});
 		}
 	}

@@ -202,7 +202,7 @@ namespace Jalriren.SceneController
                                     , No: callback
                                     , YesCaption: "はい"
                                     , NoCaption: "いいえ"
-                                    , ForceShow:true
+                                    , animation:true
                                     )
                     , forceModal: true
                 );
@@ -501,7 +501,7 @@ namespace Jalriren.SceneController
                                 ,No:null
                                 ,YesCaption:"はい"
                                 ,NoCaption:"いいえ"
-                                ,ForceShow:true)
+                                ,animation:true)
                 ,forceModal:true);
         }
 

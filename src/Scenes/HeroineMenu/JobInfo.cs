@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Jalriren.VO;
 using Jalriren.Core;
+using Jalriren.SceneController;
 using Jalriren.SwfMovieClip;
 using Jalriren.UI;
 

@@ -1,0 +1,364 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Jalriren.Core.AssetBundle;
+using Jalriren.SceneController;
+using Jalriren.VO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Jalriren.Core
+{
+    /// <summary>
+    /// 画面の切り替え。LoadSceneAsync は次の順に進む：
+    /// 1. 今の画面を Quit（onBeforeQuit → 遷移 → onQuitComplete → OnQuitCompleteLocal）して非表示にしキャッシュする
+    /// 2. 目的のシーンを加算読み込みする（キャッシュにあれば再表示）
+    /// 3. 第1コールバック（アセット読み込み前：loadAssetBundleNameList を詰める）
+    /// 4. loadAssetBundleNameList のアセットを assetBundleNameToAssetMap に読み込み、バンドルを解放する
+    /// 5. 第2コールバック（アセット読み込み後、onBeforeEnter の前）
+    /// 6. BGM、displayType（オーバーレイ・背景）を適用して Enter()
+    /// 読み込み中の要求は順番待ちになる。オーバーレイ・暗転レイヤー・背景も持つ。
+    /// </summary>
+    public class SceneLoader : MonoBehaviour
+    {
+        public static SceneLoader Instance { get; private set; }
+
+        public BlackOutInLayer blackOutInLayer;
+        public GameObject mainOverlayGO;
+        public GameObject fullscreenBackgroundImageGO;
+        public Font sceneHelpFont;
+        public TapEffect tapEffect;
+
+        SceneControllerBase _current;
+        readonly Dictionary<string, SceneControllerBase> _cachedScenes = new Dictionary<string, SceneControllerBase>();
+        readonly Queue<Action> _requests = new Queue<Action>();
+        bool _loading;
+        /// <summary>ClearCachedScenes の後：今の画面は退場後にキャッシュせず破棄する</summary>
+        bool _destroyCurrentOnQuit;
+
+        public string currentSceneName
+        {
+            get { return _current == null ? string.Empty : _current.sceneName; }
+        }
+
+        public SceneControllerBase currentScene
+        {
+            get { return _current; }
+        }
+
+        MainOverlayController overlay
+        {
+            get { return mainOverlayGO.GetComponent<MainOverlayController>(); }
+        }
+
+        void Awake()
+        {
+            Instance = this;
+            fullscreenBackgroundImageGO = CreateChild("FullscreenBackgroundImage");
+            fullscreenBackgroundImageGO.AddComponent<Image>();
+            mainOverlayGO = CreateChild("MainOverlay");
+            mainOverlayGO.AddComponent<MainOverlayController>();
+            mainOverlayGO.SetActive(false);
+            blackOutInLayer = CreateChild("BlackOutInLayer").AddComponent<BlackOutInLayer>();
+            blackOutInLayer.gameObject.SetActive(false);
+            GameObject tapEffectGO = CreateChild("TapEffect");
+            tapEffectGO.AddComponent<Image>();
+            tapEffectGO.AddComponent<Animator>();
+            tapEffect = tapEffectGO.AddComponent<TapEffect>();
+            sceneHelpFont = Resources.Load<Font>("Fonts/SceneHelpFont");
+        }
+
+        GameObject CreateChild(string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(transform, false);
+            return go;
+        }
+
+        public void LoadSceneAsync(string sceneName, Action<SceneControllerBase> onLoaded = null, Action<SceneControllerBase> onAssetsLoaded = null, bool useAnimation = true)
+        {
+            _requests.Enqueue(() => StartCoroutine(LoadSceneCoroutine(sceneName, onLoaded, onAssetsLoaded, useAnimation)));
+            if (!_loading)
+            {
+                NextRequest();
+            }
+        }
+
+        /// <summary>
+        /// 戦闘シーン用：遷移アニメーションなしで読み込む（BGM とユニットは戦闘側が用意する）
+        /// </summary>
+        public void LoadBattleSceneAsync(string sceneName, Action<SceneControllerBase> onLoaded)
+        {
+            LoadSceneAsync(sceneName, onLoaded, null, false);
+        }
+
+        void NextRequest()
+        {
+            if (_requests.Count == 0)
+            {
+                _loading = false;
+                return;
+            }
+            _loading = true;
+            _requests.Dequeue()();
+        }
+
+        IEnumerator LoadSceneCoroutine(string sceneName, Action<SceneControllerBase> onLoaded, Action<SceneControllerBase> onAssetsLoaded, bool useAnimation)
+        {
+            // 1. 今の画面を退場させる
+            if (_current != null)
+            {
+                yield return QuitCurrent(useAnimation);
+            }
+
+            // 2. キャッシュから再表示するか、加算読み込みする
+            SceneControllerBase controller;
+            if (_cachedScenes.TryGetValue(sceneName, out controller) && controller != null)
+            {
+                controller.gameObject.SetActive(true);
+            }
+            else
+            {
+                AsyncOperation operation = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
+                while (!operation.isDone)
+                {
+                    yield return null;
+                }
+                GameObject root = GameObject.Find(sceneName);
+                controller = root == null ? null : root.GetComponent<SceneControllerBase>();
+                if (controller == null)
+                {
+                    Debug.LogError("[SceneLoader] no scene controller in scene " + sceneName);
+                    NextRequest();
+                    yield break;
+                }
+                _cachedScenes[sceneName] = controller;
+            }
+            _current = controller;
+            _destroyCurrentOnQuit = false;
+            controller.useAnimation = useAnimation;
+
+            // 3. アセット読み込み前
+            if (onLoaded != null)
+            {
+                onLoaded(controller);
+            }
+
+            // 4. アセットを読み込む
+            yield return LoadAssets(controller);
+
+            // 5. アセット読み込み後、onBeforeEnter の前
+            if (onAssetsLoaded != null)
+            {
+                onAssetsLoaded(controller);
+            }
+
+            // 6. BGM、表示種別、入場
+            controller.StartBGM();
+            ApplyDisplayType(controller.displayType);
+            NextRequest();
+            controller.Enter();
+        }
+
+        IEnumerator QuitCurrent(bool useAnimation)
+        {
+            SceneControllerBase previous = _current;
+            bool quitted = false;
+            Action onQuitted = () => quitted = true;
+            previous.onQuitComplete += onQuitted;
+            previous.useAnimation = useAnimation;
+            previous.Quit();
+            while (!quitted && previous != null)
+            {
+                yield return null;
+            }
+            if (previous == null)
+            {
+                yield break;
+            }
+            previous.onQuitComplete -= onQuitted;
+            // Quit の残り（onQuitComplete の後の OnQuitCompleteLocal）が終わってから隠す
+            yield return null;
+            if (previous == null)
+            {
+                yield break;
+            }
+            if (_destroyCurrentOnQuit)
+            {
+                _cachedScenes.Remove(previous.sceneName);
+                Destroy(previous.gameObject);
+            }
+            else
+            {
+                previous.gameObject.SetActive(false);
+            }
+            _current = null;
+        }
+
+        IEnumerator LoadAssets(SceneControllerBase controller)
+        {
+            if (controller.loadAssetBundleNameList == null)
+            {
+                yield break;
+            }
+            foreach (string name in new List<string>(controller.loadAssetBundleNameList))
+            {
+                if (controller.assetBundleNameToAssetMap.ContainsKey(name))
+                {
+                    continue;
+                }
+                AssetBundleVO vo;
+                if (!AssetBundleManager.FindVO(name, out vo))
+                {
+                    Debug.LogWarning("[SceneLoader] asset bundle not in the manifest: " + name);
+                    continue;
+                }
+                var operation = AssetBundleManager.LoadAssetAsync(vo);
+                yield return operation;
+                controller.assetBundleNameToAssetMap[name] = operation.GetAsset();
+                AssetBundleManager.UnloadAssetBundle(vo.asset_bundle_name);
+            }
+        }
+
+        void ApplyDisplayType(SceneControllerBase.DisplayType displayType)
+        {
+            switch (displayType)
+            {
+            case SceneControllerBase.DisplayType.Main:
+                EnterOverlay();
+                fullscreenBackgroundImageGO.SetActive(true);
+                break;
+            case SceneControllerBase.DisplayType.Battle:
+                QuitOverlay();
+                DisableAllBackground();
+                break;
+            default:
+                QuitOverlay();
+                fullscreenBackgroundImageGO.SetActive(true);
+                break;
+            }
+        }
+
+        /// <summary>
+        /// キャッシュしたシーンをすべて破棄する。今の画面は退場後に破棄する
+        /// </summary>
+        public void ClearCachedScenes()
+        {
+            foreach (var controller in _cachedScenes.Values)
+            {
+                if (controller != null && controller != _current)
+                {
+                    Destroy(controller.gameObject);
+                }
+            }
+            _cachedScenes.Clear();
+            if (_current != null)
+            {
+                _cachedScenes[_current.sceneName] = _current;
+                _destroyCurrentOnQuit = true;
+            }
+        }
+
+        public void EnterOverlay()
+        {
+            mainOverlayGO.SetActive(true);
+        }
+
+        public void QuitOverlay()
+        {
+            mainOverlayGO.SetActive(false);
+        }
+
+        public void SwitchButtonFromMainMenuToBattle()
+        {
+            overlay.SetBattleButton(true);
+        }
+
+        public void SwitchButtonFromBattleToMainMenu()
+        {
+            overlay.SetBattleButton(false);
+        }
+
+        public void DisableAllBackground()
+        {
+            fullscreenBackgroundImageGO.SetActive(false);
+        }
+
+        public void EnableTapEffect()
+        {
+            tapEffect.Show();
+        }
+
+        public void DisableTapEffect()
+        {
+            tapEffect.Hide();
+        }
+
+        /// <summary>
+        /// 主人公ユニットの顔アイコンをアセットバンドルから読み、オーバーレイに表示する
+        /// </summary>
+        public void SetPlayerUnitImageInOverlayAsync()
+        {
+            var unitVO = UnitVO.GetMyUnit();
+            if (unitVO == null)
+            {
+                return;
+            }
+            StartCoroutine(LoadPlayerUnitImage(unitVO.face_icon_image_path));
+        }
+
+        IEnumerator LoadPlayerUnitImage(string path)
+        {
+            AssetBundleVO vo;
+            if (!AssetBundleManager.FindVO(path, out vo))
+            {
+                Debug.LogWarning("[SceneLoader] player unit image not in the manifest: " + path);
+                yield break;
+            }
+            var operation = AssetBundleManager.LoadAssetAsync(vo);
+            yield return operation;
+            var texture = operation.GetAsset<Texture2D>();
+            AssetBundleManager.UnloadAssetBundle(vo.asset_bundle_name);
+            if (texture != null)
+            {
+                overlay.SetPlayerUnitImage(Sprite.Create(texture, new Rect(Vector2.zero, new Vector2(texture.width, texture.height)), new Vector2(0.5f, 0.5f)));
+            }
+        }
+
+        public void SetOnClickMainMenuButtonAction(Action action)
+        {
+            overlay.SetAction(MainOverlayController.MenuButton.MainMenu, action);
+        }
+
+        public void SetOnClickSchoolMenuButtonAction(Action action)
+        {
+            overlay.SetAction(MainOverlayController.MenuButton.SchoolMenu, action);
+        }
+
+        public void SetOnClickUnitMenuButtonAction(Action action)
+        {
+            overlay.SetAction(MainOverlayController.MenuButton.UnitMenu, action);
+        }
+
+        public void SetOnClickItemMenuButtonAction(Action action)
+        {
+            overlay.SetAction(MainOverlayController.MenuButton.ItemMenu, action);
+        }
+
+        public void SetOnClickSummonMenuButtonAction(Action action)
+        {
+            overlay.SetAction(MainOverlayController.MenuButton.SummonMenu, action);
+        }
+
+        public void SetOnClickShopMenuButtonAction(Action action)
+        {
+            overlay.SetAction(MainOverlayController.MenuButton.ShopMenu, action);
+        }
+
+        public void SetOnClickHeroineMenuButtonAction(Action action)
+        {
+            overlay.SetAction(MainOverlayController.MenuButton.HeroineMenu, action);
+        }
+    }
+}
