@@ -160,8 +160,18 @@ namespace Jalriren.SceneController
 			{
 				return;
 			}
+			int index = _stack.IndexOf(entry);
 			_stack.Remove(entry);
-			if (entry.modal != null)
+			if (entry.modal == null)
+			{
+				return;
+			}
+			// 上に暗幕のないウィンドウが残っていれば、暗幕はそのウィンドウに引き継ぐ
+			if (index < _stack.Count && _stack[index].modal == null)
+			{
+				_stack[index].modal = entry.modal;
+			}
+			else
 			{
 				Object.Destroy(entry.modal);
 			}
