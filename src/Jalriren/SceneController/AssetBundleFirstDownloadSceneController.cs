@@ -104,9 +104,11 @@ namespace Jalriren.SceneController
 		{
 			SceneLoader.Instance.LoadSceneAsync("AssetBundleFirstDownload", (SceneControllerBase c) =>
 			{
-				// Queues the opening movie bundle that Init's _onLoadBGM reads.
-				var sceneController = c as AssetBundleFirstDownloadSceneController;
-				sceneController.BuildLoadAsseBundleNameList();
+				// Cast to AssetBundleDownloadSceneController and calls
+				// BuildLoadAssetBundleNameList, names that differ from this class and its
+				// BuildLoadAsseBundleNameList.
+				var sceneController = c as AssetBundleDownloadSceneController;
+				sceneController.BuildLoadAssetBundleNameList();
 			}, (SceneControllerBase c) =>
 			{
 				var sceneController = c as AssetBundleFirstDownloadSceneController;
