@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Jalriren.Battle;
+using Jalriren.Battle.Solo;
 using Jalriren.VO;
 
 namespace Jalriren.Core

@@ -39,7 +39,7 @@ namespace Jalriren.Core
             _defaults[MenuButton.SummonMenu] = OnClickSummonMenuButtonDefault;
             _defaults[MenuButton.ShopMenu] = OnClickShopMenuButtonDefault;
             _defaults[MenuButton.HeroineMenu] = OnClickHeroineMenuButtonDefault;
-            foreach (MenuButton menu in Enum.GetValues(typeof(MenuButton)))
+            foreach (MenuButton menu in System.Enum.GetValues(typeof(MenuButton)))
             {
                 MenuButton pressed = menu;
                 var go = new GameObject(menu + "Button");
