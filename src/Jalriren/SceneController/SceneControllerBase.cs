@@ -156,6 +156,7 @@ namespace Jalriren.SceneController
 		{
 			_disposed = false;
 			CallOnBeforeEnter();
+			EnsureTransition();
 			transition.Enter(useAnimation, () =>
 			{
 				OnEnterCompleteLocal();
@@ -169,6 +170,7 @@ namespace Jalriren.SceneController
 		public virtual void Quit()
 		{
 			CallOnBeforeQuit();
+			EnsureTransition();
 			transition.Quit(useAnimation, () =>
 			{
 				CallOnQuitComplete();
@@ -229,13 +231,20 @@ namespace Jalriren.SceneController
 			}
 		}
 
-		protected virtual void Awake()
+		/// <summary>
+		/// 遷移のコンポーネントを用意する（base.Awake を呼ばない画面でも Enter / Quit できるように）
+		/// </summary>
+		void EnsureTransition()
 		{
-			transition = GetComponent<SceneTransition>();
 			if (transition == null)
 			{
-				transition = gameObject.AddComponent<SceneTransition>();
+				transition = GetComponent<SceneTransition>() ?? gameObject.AddComponent<SceneTransition>();
 			}
+		}
+
+		protected virtual void Awake()
+		{
+			EnsureTransition();
 			if (rootGO == null)
 			{
 				rootGO = gameObject;
