@@ -41,6 +41,14 @@ namespace Jalriren.SceneController
 			return window;
 		}
 
+		/// <summary>
+		/// 取り消せない操作の確認用に、警告の枠を表示する
+		/// </summary>
+		public void EnableWarningFrame()
+		{
+			gameObject.FindDeep("WarningFrame", true).SetActive(true);
+		}
+
 		public void OnClickYesButton()
 		{
 			Press(_onYes);
