@@ -6,7 +6,7 @@ using UnityEngine.UI;
 namespace Jalriren.Core
 {
     /// <summary>
-    /// 画面全体を覆う黒いレイヤー。BlackOut で黒へフェードし、BlackIn で戻して非表示にする
+    /// Full-screen black layer: BlackOut fades to black, BlackIn fades back and hides it.
     /// </summary>
     public class BlackOutInLayer : MonoBehaviour
     {

@@ -6,16 +6,16 @@ using Jalriren.VO;
 namespace Jalriren.Core
 {
     /// <summary>
-    /// 画面とプロキシが共有するデータ（App.core）。マスターとプレイヤーはログイン時に読み込まれ、
-    /// 各プロキシが応答で更新する。
+    /// The data the screens and proxies share (App.core). The masters and the player are loaded at login,
+    /// and the proxies update it from their answers.
     /// </summary>
     public class CoreData
     {
-        /// <summary>ゲーム全体の定数（master/all）</summary>
+        /// <summary>Game-wide constants (master/all).</summary>
         public GameInfoVO gameInfoVO;
-        /// <summary>ログイン中のプレイヤー（player/load_self）</summary>
+        /// <summary>The logged-in player (player/load_self).</summary>
         public PlayerVO playerVO;
-        /// <summary>所持ユニット。プロキシは id で既存のインスタンスに上書きする</summary>
+        /// <summary>Own units; the proxies merge answers into the existing instances by id.</summary>
         public List<UnitVO> unitVOs = new List<UnitVO>();
 
         public BattleVO currentBattleVO;
@@ -28,14 +28,14 @@ namespace Jalriren.Core
         public AreaVO currentAreaVO;
         public SoloBattleFieldVO currentSoloBattleFieldVO;
         public SoloBattleRewardVO currentSoloBattleRewardVO;
-        /// <summary>フィールドに出ているパーティ（レンタルユニットを含む）</summary>
+        /// <summary>The party out on the field, the rental unit included.</summary>
         public List<UnitVO> fieldPartyUnitVOs = new List<UnitVO>();
 
-        /// <summary>アクティブアビリティのレベル → そのレベルになる累計経験値</summary>
+        /// <summary>Active ability level to the total exp at which that level starts.</summary>
         public Dictionary<int, int> activeAbilityExpMasters = new Dictionary<int, int>();
-        /// <summary>パッシブアビリティのレベル → そのレベルになる累計経験値</summary>
+        /// <summary>Passive ability level to the total exp at which that level starts.</summary>
         public Dictionary<int, int> passiveAbilityExpMasters = new Dictionary<int, int>();
-        /// <summary>ジョブレベル → そのレベルになる累計経験値</summary>
+        /// <summary>Job level to the total exp at which that level starts.</summary>
         public Dictionary<int, int> jobExpMasters = new Dictionary<int, int>();
         public List<JobVO> jobCapMasters = new List<JobVO>();
         public List<JobImageMastersVO> jobImageMasters = new List<JobImageMastersVO>();
@@ -55,11 +55,11 @@ namespace Jalriren.Core
     }
 
     /// <summary>
-    /// 起動ごとのアプリの状態（App.main）
+    /// Per-run app state (App.main).
     /// </summary>
     public class MainState
     {
-        /// <summary>戦闘再開の確認 API をこの起動中に呼んだか</summary>
+        /// <summary>Whether the battle restart check has been called during this run.</summary>
         public bool battleCanRestartApiCalled;
     }
 }

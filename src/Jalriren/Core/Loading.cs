@@ -4,7 +4,7 @@ using UnityEngine.UI;
 namespace Jalriren.Core
 {
     /// <summary>
-    /// 画面を暗くして操作を止める読み込み中の表示。SetAlphaColor で暗さを変える
+    /// Loading cover that dims the screen and blocks input; SetAlphaColor sets how dark.
     /// </summary>
     public class Loading : MonoBehaviour
     {

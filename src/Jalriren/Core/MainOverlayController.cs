@@ -7,9 +7,9 @@ using UnityEngine.UI;
 namespace Jalriren.Core
 {
     /// <summary>
-    /// ヘッダー・フッターのオーバーレイ。メニューボタンは画面が差し替えた動作があればそれを、なければ既定の動作
-    /// （ホーム・学園・ユニット・アイテム・召喚・ショップ・ヒロインの各画面へ）を行う。
-    /// MainMenu ではホームボタンが出撃（戦闘）ボタンに変わる。
+    /// The header/footer overlay. A menu button runs the action the screen set, or else its default
+    /// (home, school, unit, item, summon, shop and heroine screens).
+    /// On MainMenu the home button becomes the sortie (battle) button.
     /// </summary>
     public class MainOverlayController : MonoBehaviour
     {
@@ -62,7 +62,7 @@ namespace Jalriren.Core
         }
 
         /// <summary>
-        /// メニューボタンの動作を差し替える。null で既定に戻す
+        /// Replaces a menu button's action; null restores the default.
         /// </summary>
         public void SetAction(MenuButton menu, Action action)
         {
@@ -87,7 +87,7 @@ namespace Jalriren.Core
         }
 
         /// <summary>
-        /// true：ホームボタンを出撃ボタンに替える（MainMenu 表示中）、false：戻す
+        /// true: the home button becomes the sortie button (while MainMenu is shown); false: back again.
         /// </summary>
         public void SetBattleButton(bool battle)
         {
@@ -101,7 +101,7 @@ namespace Jalriren.Core
         }
 
         /// <summary>
-        /// 出撃ボタン：ソロ戦闘の地域選択へ
+        /// Sortie button: to the solo battle region list.
         /// </summary>
         public void OnClickBattleButton()
         {

@@ -3,7 +3,7 @@ using Metaps;
 namespace Jalriren.Core
 {
     /// <summary>
-    /// メタップスへの成果（コンバージョン）送信。ひとつのメソッドがひとつのイベントを送る
+    /// Conversion reports to Metaps: each method sends one event.
     /// </summary>
     public class MetapsTracker
     {

@@ -3,7 +3,7 @@ using Jalriren.Proxy;
 namespace Jalriren.Core
 {
     /// <summary>
-    /// サーバーとのやり取りをするプロキシ一式（App.proxy）
+    /// The server proxies (App.proxy).
     /// </summary>
     public class ProxyHolder
     {

@@ -11,14 +11,14 @@ using UnityEngine.UI;
 namespace Jalriren.Core
 {
     /// <summary>
-    /// 画面の切り替え。LoadSceneAsync は次の順に進む：
-    /// 1. 今の画面を Quit（onBeforeQuit → 遷移 → onQuitComplete → OnQuitCompleteLocal）して非表示にしキャッシュする
-    /// 2. 目的のシーンを加算読み込みする（キャッシュにあれば再表示）
-    /// 3. 第1コールバック（アセット読み込み前：loadAssetBundleNameList を詰める）
-    /// 4. loadAssetBundleNameList のアセットを assetBundleNameToAssetMap に読み込み、バンドルを解放する
-    /// 5. 第2コールバック（アセット読み込み後、onBeforeEnter の前）
-    /// 6. BGM、displayType（オーバーレイ・背景）を適用して Enter()
-    /// 読み込み中の要求は順番待ちになる。オーバーレイ・暗転レイヤー・背景も持つ。
+    /// Switches screens. LoadSceneAsync runs these steps in order:
+    /// 1. Quit the current screen (onBeforeQuit, transition, onQuitComplete, OnQuitCompleteLocal), hide it and cache it.
+    /// 2. Load the target scene additively (or show the cached instance again).
+    /// 3. First callback, before the assets load: it fills loadAssetBundleNameList.
+    /// 4. Load every asset of loadAssetBundleNameList into assetBundleNameToAssetMap and unload its bundle.
+    /// 5. Second callback, after the assets load and before onBeforeEnter.
+    /// 6. Play the BGM, apply displayType (overlay, background), then Enter().
+    /// Requests made while loading wait their turn. It also holds the overlay, the black-out layer and the background.
     /// </summary>
     public class SceneLoader : MonoBehaviour
     {
@@ -34,7 +34,7 @@ namespace Jalriren.Core
         readonly Dictionary<string, SceneControllerBase> _cachedScenes = new Dictionary<string, SceneControllerBase>();
         readonly Queue<Action> _requests = new Queue<Action>();
         bool _loading;
-        /// <summary>ClearCachedScenes の後：今の画面は退場後にキャッシュせず破棄する</summary>
+        /// <summary>Set by ClearCachedScenes: the current screen is destroyed after it quits instead of being cached.</summary>
         bool _destroyCurrentOnQuit;
 
         public string currentSceneName
@@ -86,7 +86,7 @@ namespace Jalriren.Core
         }
 
         /// <summary>
-        /// 戦闘シーン用：遷移アニメーションなしで読み込む（BGM とユニットは戦闘側が用意する）
+        /// Battle scenes: loaded without transition animation (the battle itself starts its BGM and units).
         /// </summary>
         public void LoadBattleSceneAsync(string sceneName, Action<SceneControllerBase> onLoaded)
         {
@@ -106,13 +106,13 @@ namespace Jalriren.Core
 
         IEnumerator LoadSceneCoroutine(string sceneName, Action<SceneControllerBase> onLoaded, Action<SceneControllerBase> onAssetsLoaded, bool useAnimation)
         {
-            // 1. 今の画面を退場させる
+            // 1. Quit the current screen.
             if (_current != null)
             {
                 yield return QuitCurrent(useAnimation);
             }
 
-            // 2. キャッシュから再表示するか、加算読み込みする
+            // 2. Show the cached instance again, or load the scene additively.
             SceneControllerBase controller;
             if (_cachedScenes.TryGetValue(sceneName, out controller) && controller != null)
             {
@@ -139,22 +139,22 @@ namespace Jalriren.Core
             _destroyCurrentOnQuit = false;
             controller.useAnimation = useAnimation;
 
-            // 3. アセット読み込み前
+            // 3. Before the assets load.
             if (onLoaded != null)
             {
                 onLoaded(controller);
             }
 
-            // 4. アセットを読み込む
+            // 4. Load the assets.
             yield return LoadAssets(controller);
 
-            // 5. アセット読み込み後、onBeforeEnter の前
+            // 5. After the assets load, before onBeforeEnter.
             if (onAssetsLoaded != null)
             {
                 onAssetsLoaded(controller);
             }
 
-            // 6. BGM、表示種別、入場
+            // 6. BGM, display type, enter.
             controller.StartBGM();
             ApplyDisplayType(controller.displayType);
             NextRequest();
@@ -178,7 +178,7 @@ namespace Jalriren.Core
                 yield break;
             }
             previous.onQuitComplete -= onQuitted;
-            // Quit の残り（onQuitComplete の後の OnQuitCompleteLocal）が終わってから隠す
+            // Hidden only after the rest of Quit (OnQuitCompleteLocal after onQuitComplete) has run.
             yield return null;
             if (previous == null)
             {
@@ -241,7 +241,7 @@ namespace Jalriren.Core
         }
 
         /// <summary>
-        /// キャッシュしたシーンをすべて破棄する。今の画面は退場後に破棄する
+        /// Destroys every cached scene; the current one is destroyed once it has quit.
         /// </summary>
         public void ClearCachedScenes()
         {
@@ -296,7 +296,7 @@ namespace Jalriren.Core
         }
 
         /// <summary>
-        /// 主人公ユニットの顔アイコンをアセットバンドルから読み、オーバーレイに表示する
+        /// Loads the heroine unit's face icon from its bundle and shows it in the overlay.
         /// </summary>
         public void SetPlayerUnitImageInOverlayAsync()
         {

@@ -9,12 +9,12 @@ using UnityEngine;
 namespace Jalriren.Core
 {
     /// <summary>
-    /// BGM・効果音・ジングルの各プレイヤーを持ち、クリップをアセットバンドルから読み込んで渡す。
-    /// App の子として作られ、シーンをまたいで残る。
+    /// Holds the BGM, SE and jingle players and loads their clips from the asset bundles.
+    /// It is a child of App and lives across scenes.
     /// </summary>
     public class SoundManager : MonoBehaviour
     {
-        /// <summary>サウンドのアセットバンドル名の接頭辞（接頭辞 + 名前の小文字がバンドル名）</summary>
+        /// <summary>Bundle name prefixes of the sounds: prefix + lower-case name is the bundle name.</summary>
         public const string bgm_path = "bgm/";
         public const string se_path = "se/";
         public const string jingle_path = "jingle/";
@@ -25,7 +25,7 @@ namespace Jalriren.Core
         public SEPlayer sePlayer;
         public JinglePlayer jinglePlayer;
 
-        /// <summary>読み込み中のクリップ名（同じクリップを二重に読まない）</summary>
+        /// <summary>Clips being loaded, so that a clip is not loaded twice.</summary>
         readonly HashSet<string> _loading = new HashSet<string>();
 
         void Awake()
@@ -40,7 +40,7 @@ namespace Jalriren.Core
         }
 
         /// <summary>
-        /// BGM を切り替える。未読み込みなら読み込んでから鳴らす
+        /// Switches the BGM, loading the clip first when needed.
         /// </summary>
         public void PlayBGM(string name)
         {
@@ -59,7 +59,7 @@ namespace Jalriren.Core
         }
 
         /// <summary>
-        /// BGM を止める（フェードアウト）
+        /// Fades the BGM out.
         /// </summary>
         public void StopBGM(float fadeDuration)
         {
@@ -67,7 +67,7 @@ namespace Jalriren.Core
         }
 
         /// <summary>
-        /// 効果音を鳴らす。未読み込みなら読み込んでから鳴らす
+        /// Plays a sound effect, loading the clip first when needed.
         /// </summary>
         public void PlaySE(string name)
         {
@@ -110,7 +110,7 @@ namespace Jalriren.Core
         }
 
         /// <summary>
-        /// クリップをアセットバンドルから読み、なければ Resources の Sound/ 以下から読む
+        /// Loads the clip from its bundle, or from Resources under Sound/ when the manifest has none.
         /// </summary>
         IEnumerator LoadClip(SoundPlayer player, string path, string name, Action onLoaded)
         {

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Jalriren.Core
 {
     /// <summary>
-    /// アプリ内ブラウザ（App.webView）。タイトルバー付きでページを開き、Close で閉じる
+    /// The in-app browser (App.webView): shows a page under a title bar; Close hides it.
     /// </summary>
     public class WebView
     {

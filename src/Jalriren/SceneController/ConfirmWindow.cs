@@ -5,7 +5,7 @@ using UnityEngine.UI;
 namespace Jalriren.SceneController
 {
 	/// <summary>
-	/// ボタンひとつのお知らせウィンドウ。ボタンで閉じてから onClose を呼ぶ
+	/// One-button message window: the button closes it, then runs onClose.
 	/// </summary>
 	public class ConfirmWindow : WindowBase
 	{

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 namespace Jalriren.SceneController
 {
 	/// <summary>
-	/// 装備詳細ウィンドウの基底：EquipmentInfo の子に装備を、EquippingUnitIcon に装備中のユニットの顔を表示する
+	/// Base of the equipment detail windows: the equipment in the EquipmentInfo child, the wearer's face in EquippingUnitIcon.
 	/// </summary>
 	public class EquipmentDetailWindowBase : WindowBase
 	{

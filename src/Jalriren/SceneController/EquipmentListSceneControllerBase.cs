@@ -9,8 +9,8 @@ using UnityEngine.UI;
 namespace Jalriren.SceneController
 {
 	/// <summary>
-	/// 装備一覧画面の基底：種類（type 1..6：武器・盾・鎧・腕・脚・装飾品）ごとのスクロールに所持装備を並べる。
-	/// 並べる装備は GetDefaultFilter で、タップ・長押しの動作はサブクラスが決める
+	/// Base of the equipment list screens: own equipment in one scroll view per type (1..6: weapon, shield, armor, arms, legs, accessory).
+	/// GetDefaultFilter picks the equipment; the subclass decides what a tap and a long tap do.
 	/// </summary>
 	public abstract class EquipmentListSceneControllerBase : SceneControllerBase
 	{
@@ -37,7 +37,7 @@ namespace Jalriren.SceneController
 		protected abstract void OnLongTapListItemCallback(EquipmentVO equipmentVO, int itemIndex);
 
 		/// <summary>
-		/// 一覧に出す装備。既定ではすべて
+		/// The equipment listed; all of it by default.
 		/// </summary>
 		protected virtual IEnumerable<EquipmentVO> GetDefaultFilter(IEnumerable<EquipmentVO> currentFilter)
 		{
@@ -60,7 +60,7 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// 装備しているユニットの顔アイコンを読み込みに加える
+		/// Queues the face icons of the units wearing the equipment.
 		/// </summary>
 		public void BuildLoadAsseBundleNameList()
 		{

@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Jalriren.SceneController
 {
 	/// <summary>
-	/// アイテム詳細ウィンドウの基底：ItemInfo の子にアイテムを表示する
+	/// Base of the item detail windows: shows the item in the ItemInfo child.
 	/// </summary>
 	public class ItemDetailWindowBase : WindowBase
 	{

@@ -8,8 +8,8 @@ using UnityEngine;
 namespace Jalriren.SceneController
 {
 	/// <summary>
-	/// アイテム一覧画面の基底：強化（タブ 1）・技/術（2）・その他（6）の三つのタブとスクロール、ソートボタン。
-	/// 並べるアイテムは GetDefaultFilter で、タップ・長押しの動作はサブクラスが決める
+	/// Base of the item list screens: three tabs with their scroll views, enhancement (tab 1), skill (2) and other (6), and a sort button.
+	/// GetDefaultFilter picks the items; the subclass decides what a tap and a long tap do.
 	/// </summary>
 	public abstract class ItemListSceneControllerBase : SceneControllerBase
 	{
@@ -26,7 +26,7 @@ namespace Jalriren.SceneController
 
 		protected ItemIconTextures _itemIconTextures;
 
-		/// <summary>タブごとの行（tabTypes の順）</summary>
+		/// <summary>The rows of each tab, in tabTypes order.</summary>
 		protected List<ItemsListItemVO>[] _listItemVOs = { new List<ItemsListItemVO>(), new List<ItemsListItemVO>(), new List<ItemsListItemVO>() };
 
 		int _currentSortType = ItemSortWindow.SORT_TYPE_DEFAULT;
@@ -36,7 +36,7 @@ namespace Jalriren.SceneController
 		protected abstract void OnLongTapListItemCallback(ItemVO itemVO, int index);
 
 		/// <summary>
-		/// 一覧に出すアイテム。既定ではすべて
+		/// The items listed; all of them by default.
 		/// </summary>
 		protected virtual IEnumerable<ItemVO> GetDefaultFilter(IEnumerable<ItemVO> currentFilter)
 		{

@@ -7,14 +7,14 @@ using UnityEngine.UI;
 namespace Jalriren.SceneController
 {
 	/// <summary>
-	/// すべての画面の基底。SceneLoader が読み込み・アセット読み込み・BGM・表示種別の適用のあと Enter() を呼び、
-	/// 次の画面へ移る前に Quit() を呼ぶ。インスタンスは ClearCachedScenes までキャッシュされ、表示のたびに
-	/// OnEnable / OnDisable が呼ばれる。
+	/// Base of every screen. SceneLoader calls Enter() after loading, the assets, the BGM and the display type,
+	/// and Quit() before the next screen. Instances stay cached until ClearCachedScenes, so each time one is shown again
+	/// it gets OnEnable / OnDisable.
 	/// </summary>
 	public class SceneControllerBase : MonoBehaviour
 	{
 		/// <summary>
-		/// Main：オーバーレイ付きのメニュー画面、Fullscreen：オーバーレイなし、Battle：戦闘画面、Title：タイトル
+		/// Main: menu screen with the overlay; Fullscreen: no overlay; Battle: battle screen; Title: the title.
 		/// </summary>
 		public enum DisplayType
 		{
@@ -24,11 +24,11 @@ namespace Jalriren.SceneController
 			Title
 		}
 
-		/// <summary>BGM なし（鳴っている曲を止める）</summary>
+		/// <summary>No BGM in this scene: the music stops.</summary>
 		protected const string bgmNone = "__bgm_none__";
-		/// <summary>鳴っている曲をそのまま続ける</summary>
+		/// <summary>Whatever is playing goes on.</summary>
 		protected const string bgmContinued = "__bgm_continued__";
-		/// <summary>メニュー画面の通常の BGM</summary>
+		/// <summary>The usual BGM of the menu screens.</summary>
 		protected const string bgmDefault = "mainmenu";
 
 		public virtual DisplayType displayType
@@ -37,7 +37,7 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// シーン名。既定では Unity のシーン名（シーンのルートオブジェクトの名前）
+		/// Scene name; by default the Unity scene's name (the name of the scene's root object).
 		/// </summary>
 		public virtual string sceneName
 		{
@@ -57,13 +57,13 @@ namespace Jalriren.SceneController
 			get { return string.Empty; }
 		}
 
-		/// <summary>アセット読み込みの段で呼ばれ、BGM の準備をする（シーンのアセットが読み込まれた後）</summary>
+		/// <summary>Called by the loader's BGM step, once the scene's assets are in.</summary>
 		protected Action _onLoadBGM;
 
-		/// <summary>読み込むアセットバンドル名。読み込み前のコールバックで詰める</summary>
+		/// <summary>Bundle names to load, filled by the loader's first callback.</summary>
 		public List<string> loadAssetBundleNameList { get; set; }
 
-		/// <summary>読み込んだアセット（バンドル名 → アセット）</summary>
+		/// <summary>Loaded assets by bundle name.</summary>
 		public Dictionary<string, UnityEngine.Object> assetBundleNameToAssetMap = new Dictionary<string, UnityEngine.Object>();
 
 		public GameObject rootGO;
@@ -74,9 +74,9 @@ namespace Jalriren.SceneController
 
 		protected SceneTransition transition;
 
-		/// <summary>戻るボタンの既定の動作</summary>
+		/// <summary>The return button's default action.</summary>
 		public Action onReturnButtonClickDefault;
-		/// <summary>呼び出し側が読み込み後に差し替える戻るボタンの動作。null でなければこちらが優先</summary>
+		/// <summary>A caller's return action, set after loading; when not null it wins over the default.</summary>
 		public Action onReturnButtonClick;
 
 		public event Action onBeforeEnter;
@@ -84,7 +84,7 @@ namespace Jalriren.SceneController
 		public virtual event Action onBeforeQuit;
 		public virtual event Action onQuitComplete;
 
-		/// <summary>SceneLoader が設定する：遷移アニメーションを使うか</summary>
+		/// <summary>Set by SceneLoader: whether the transitions animate.</summary>
 		internal bool useAnimation = true;
 
 		bool _disposed;
@@ -150,7 +150,7 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// onBeforeEnter → 入場の遷移 → OnEnterCompleteLocal → onEnterComplete
+		/// onBeforeEnter, enter transition, OnEnterCompleteLocal, onEnterComplete.
 		/// </summary>
 		public virtual void Enter()
 		{
@@ -165,7 +165,7 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// onBeforeQuit → 退場の遷移 → onQuitComplete → OnQuitCompleteLocal
+		/// onBeforeQuit, leave transition, onQuitComplete, OnQuitCompleteLocal.
 		/// </summary>
 		public virtual void Quit()
 		{
@@ -179,7 +179,7 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// 読み込んだアセットを手放す。二度呼んでもよい
+		/// Releases what the scene loaded; safe to call twice.
 		/// </summary>
 		public virtual void Dispose()
 		{
@@ -193,7 +193,7 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// BGM の段：_onLoadBGM を呼び、bgmName に応じて BGM を鳴らす・止める・続ける
+		/// The BGM step: calls _onLoadBGM, then plays, stops or keeps the BGM as bgmName says.
 		/// </summary>
 		internal void StartBGM()
 		{
@@ -217,7 +217,7 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// 戻るボタン：差し替えの動作があればそれを、なければ既定の動作を行う
+		/// Return button: runs the caller's action when set, else the default.
 		/// </summary>
 		public void OnClickReturn()
 		{
@@ -232,7 +232,7 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// 遷移のコンポーネントを用意する（base.Awake を呼ばない画面でも Enter / Quit できるように）
+		/// Makes the transition component (so that screens skipping base.Awake can still Enter / Quit).
 		/// </summary>
 		void EnsureTransition()
 		{
@@ -276,7 +276,7 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// 中断・再開の共通処理
+		/// Common pause and resume handling.
 		/// </summary>
 		protected virtual void OnApplicationPause(bool pauseStatus)
 		{
@@ -284,7 +284,7 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// 共通処理のあと、再開時（pauseStatus == false）に onResume を呼ぶ
+		/// The common handling, then onResume on resume (pauseStatus == false).
 		/// </summary>
 		protected void OnApplicationPause(bool pauseStatus, Action onResume)
 		{
@@ -296,7 +296,7 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// 中断中はサウンドを止め、再開で戻す
+		/// Pauses the sounds while the app is paused and resumes them after.
 		/// </summary>
 		void PauseSounds(bool pauseStatus)
 		{

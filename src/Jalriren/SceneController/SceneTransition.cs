@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Jalriren.SceneController
 {
 	/// <summary>
-	/// 画面の入場・退場の遷移：シーンの CanvasGroup をフェードさせ、終わったらコールバックを呼ぶ
+	/// A screen's enter and leave transition: fades the scene's CanvasGroup, then calls back.
 	/// </summary>
 	public class SceneTransition : MonoBehaviour
 	{

@@ -4,8 +4,8 @@ using UnityEngine.UI;
 namespace Jalriren.SceneController
 {
 	/// <summary>
-	/// 行を縦に並べるだけのスクロール画面。onBeforeEnter で前の行を消してから scrollView() で行を作り直すので、
-	/// CallOnBeforeEnter() で一覧を更新できる
+	/// A plain scrolling list screen. onBeforeEnter removes the previous rows and scrollView() builds them again, so
+	/// CallOnBeforeEnter() refreshes the list.
 	/// </summary>
 	public abstract class SimpleScrollViewSceneController : SceneControllerBase
 	{
@@ -13,7 +13,7 @@ namespace Jalriren.SceneController
 		[SerializeField] protected GameObject _scrollItemPrefab;
 
 		/// <summary>
-		/// サブクラスが addScrollItem() で行を加える
+		/// The subclass adds its rows with addScrollItem().
 		/// </summary>
 		public abstract void scrollView();
 
@@ -33,7 +33,7 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// 行のプレハブをひとつ作ってスクロールの中身に加え、返す
+		/// Makes one row from the row prefab under the scroll content and returns it.
 		/// </summary>
 		protected GameObject addScrollItem()
 		{

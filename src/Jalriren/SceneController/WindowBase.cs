@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Jalriren.SceneController
 {
 	/// <summary>
-	/// ウィンドウの基底。開閉の状態（Closed → Opening → Opened → Closing → Closed）を持ち、
-	/// 閉じ終わると Dispose() でマネージャーから外れる（サブクラスはそこで自分を破棄する）
+	/// Base of the windows. It keeps the open/close state (Closed, Opening, Opened, Closing, Closed);
+	/// when closing ends, Dispose() takes it off the manager (subclasses destroy themselves there).
 	/// </summary>
 	public class WindowBase : MonoBehaviour
 	{
@@ -28,7 +28,7 @@ namespace Jalriren.SceneController
 			get { return WindowType.Confirm; }
 		}
 
-		/// <summary>WindowManager が設定する：閉じたときに解除する操作ロック</summary>
+		/// <summary>Set by WindowManager: a locked window is not closed by the back key.</summary>
 		public bool isLock { get; internal set; }
 
 		CanvasGroup _canvasGroup;
@@ -51,7 +51,7 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// 80% の大きさ・透明から開く
+		/// Opens growing from 80% scale and fading in.
 		/// </summary>
 		public virtual void AnimationOpen()
 		{
@@ -79,7 +79,7 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// 縮小・透明にして閉じ、Dispose() する。開いている時だけ受け付ける
+		/// Shrinks and fades the window out, then Dispose(); only an opened window closes.
 		/// </summary>
 		public virtual void AnimationClose()
 		{
@@ -110,7 +110,7 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// マネージャーから外し、背景の暗幕を消す
+		/// Leaves the manager and removes the backdrop.
 		/// </summary>
 		protected virtual void Dispose()
 		{

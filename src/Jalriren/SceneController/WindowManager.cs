@@ -6,8 +6,8 @@ using UnityEngine.UI;
 namespace Jalriren.SceneController
 {
 	/// <summary>
-	/// 開いているウィンドウのスタック。ウィンドウは暗幕（モーダル背景）の上に開き、閉じ終わると外れる。
-	/// 戻るキーは一番上のロックされていないウィンドウを閉じる。
+	/// The stack of open windows. A window opens above a modal backdrop and leaves the stack when it has closed.
+	/// The back key closes the top window unless it is locked.
 	/// </summary>
 	public static class WindowManager
 	{
@@ -20,7 +20,7 @@ namespace Jalriren.SceneController
 		static readonly List<Entry> _stack = new List<Entry>();
 		static Transform _root;
 
-		/// <summary>開いている（開閉中を含む）ウィンドウ、下から順に</summary>
+		/// <summary>The open windows (opening and closing ones included), bottom first.</summary>
 		public static IList<WindowBase> windows
 		{
 			get
@@ -40,7 +40,7 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// ウィンドウを置く親（App が作る WindowCanvas）
+		/// The parent of the windows (the WindowCanvas App makes).
 		/// </summary>
 		public static void Initialize(Transform root)
 		{
@@ -62,8 +62,8 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// 暗幕の上にウィンドウを開く。useAnimation：開くアニメーション、isLock：戻るキーで閉じない、
-		/// isDisplayReturn：閉じるための戻るボタンを付ける、forceModal：他のウィンドウの上でも暗幕を重ねる
+		/// Opens the window above a modal backdrop. useAnimation: animated opening; isLock: the back key does not close it;
+		/// isDisplayReturn: adds a return button that closes it; forceModal: a backdrop of its own even above another window.
 		/// </summary>
 		public static void OpenWithModal(WindowBase window, bool useAnimation = true, bool isLock = false, bool isDisplayReturn = false, bool forceModal = false)
 		{
@@ -118,7 +118,7 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// 戻るキー：一番上のロックされていないウィンドウを閉じる。閉じたら true
+		/// Back key: closes the top window unless it is locked; true when it closed one.
 		/// </summary>
 		public static bool OnBackKey()
 		{
@@ -132,7 +132,7 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// 開いているウィンドウをすべて上から閉じる
+		/// Closes every open window, top first.
 		/// </summary>
 		public static void CloseAllWindow()
 		{
@@ -151,7 +151,7 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// 閉じ終わったウィンドウを外し、その暗幕を消す（WindowBase.Dispose から）
+		/// Removes a window that finished closing, and its backdrop (from WindowBase.Dispose).
 		/// </summary>
 		internal static void Remove(WindowBase window)
 		{
@@ -166,7 +166,7 @@ namespace Jalriren.SceneController
 			{
 				return;
 			}
-			// 上に暗幕のないウィンドウが残っていれば、暗幕はそのウィンドウに引き継ぐ
+			// A window left above without a backdrop of its own takes this one over.
 			if (index < _stack.Count && _stack[index].modal == null)
 			{
 				_stack[index].modal = entry.modal;
@@ -178,7 +178,7 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// 破棄されたウィンドウを外す
+		/// Drops windows that were destroyed.
 		/// </summary>
 		static void Prune()
 		{

@@ -1,7 +1,7 @@
 namespace Jalriren.SceneController
 {
 	/// <summary>
-	/// ウィンドウの種類：ボタンひとつの確認か、はい／いいえか
+	/// Kind of window: a one-button message or a yes/no question.
 	/// </summary>
 	public enum WindowType
 	{

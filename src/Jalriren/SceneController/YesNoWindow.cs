@@ -5,7 +5,7 @@ using UnityEngine.UI;
 namespace Jalriren.SceneController
 {
 	/// <summary>
-	/// はい／いいえのウィンドウ。押したボタンのコールバックを呼んでから閉じる
+	/// Yes/no window: a press runs that button's callback, then closes the window.
 	/// </summary>
 	public class YesNoWindow : WindowBase
 	{
@@ -21,8 +21,8 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// プレハブから作り、文言とコールバックを設定して返す（開くのは呼び出し側の OpenWithModal）。
-		/// animation が false なら閉じるときにアニメーションしない（一時停止中の戦闘など）
+		/// Builds the window from its prefab with the texts and callbacks, unopened (the caller opens it with OpenWithModal).
+		/// With animation false it closes without animating (a battle paused at timeScale 0).
 		/// </summary>
 		public static YesNoWindow Build(string title, string message, Action Yes = null, Action No = null, string YesCaption = "はい", string NoCaption = "いいえ", bool animation = true)
 		{
@@ -42,7 +42,7 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// 取り消せない操作の確認用に、警告の枠を表示する
+		/// Shows the warning frame, for a question about something that can't be undone.
 		/// </summary>
 		public void EnableWarningFrame()
 		{

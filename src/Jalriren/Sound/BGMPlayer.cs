@@ -1,7 +1,7 @@
 namespace Jalriren.Sound
 {
 	/// <summary>
-	/// BGM：ひとつだけ鳴らす。同じ曲が鳴っていればそのハンドルを返し、別の曲なら今の曲を止める
+	/// BGM: one track at a time. The same track already playing returns its handle; another track stops it.
 	/// </summary>
 	public class BGMPlayer : SoundPlayer
 	{

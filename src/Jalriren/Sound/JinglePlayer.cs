@@ -1,7 +1,7 @@
 namespace Jalriren.Sound
 {
 	/// <summary>
-	/// ジングル（短い曲）：鳴らす前に前のジングルを止める
+	/// Jingles (short tunes): a new one stops the one before.
 	/// </summary>
 	public class JinglePlayer : SoundPlayer
 	{

@@ -5,14 +5,14 @@ using UnityEngine;
 namespace Jalriren.Sound
 {
 	/// <summary>
-	/// プレハブに付けて、そのプレハブが鳴らす効果音の名前を持つ
+	/// On a prefab: the names of the sound effects that prefab plays.
 	/// </summary>
 	public class SEContainer : MonoBehaviour
 	{
 		[SerializeField] string[] _seNames = new string[0];
 
 		/// <summary>
-		/// 持っている効果音をすべて鳴らす
+		/// Plays every sound effect it holds.
 		/// </summary>
 		public void PlaySE()
 		{
@@ -23,7 +23,7 @@ namespace Jalriren.Sound
 		}
 
 		/// <summary>
-		/// 名前（またはその名前で終わるもの）の効果音を鳴らす。持っていなければその名前のまま鳴らす
+		/// Plays the held sound effect of that name (or ending with it); one it does not hold is played by that name.
 		/// </summary>
 		public void PlaySEByName(string seName)
 		{

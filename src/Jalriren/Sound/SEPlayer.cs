@@ -1,7 +1,7 @@
 namespace Jalriren.Sound
 {
 	/// <summary>
-	/// 効果音：重ねて鳴らせる
+	/// Sound effects: several may play at once.
 	/// </summary>
 	public class SEPlayer : SoundPlayer
 	{

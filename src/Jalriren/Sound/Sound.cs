@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Jalriren.Sound
 {
 	/// <summary>
-	/// 再生中の音ひとつのハンドル。プレイヤーが音量・一時停止・フェードを進める。参照で比較される。
+	/// Handle of one playing sound; its player advances its volume, pause and fade. Compared by reference.
 	/// </summary>
 	public class Sound
 	{
@@ -13,7 +13,7 @@ namespace Jalriren.Sound
 		public float volume { get; internal set; }
 		public bool isPaused { get; internal set; }
 		public bool isPlaying { get; internal set; }
-		/// <summary>再生位置（秒）。一時停止中は進まない</summary>
+		/// <summary>Play position in seconds; it stands still while paused.</summary>
 		public float time { get; internal set; }
 
 		float _fadeFrom;
@@ -37,7 +37,7 @@ namespace Jalriren.Sound
 		}
 
 		/// <summary>
-		/// 音量を duration 秒かけて to まで変える。stopAfter なら終わりで停止する
+		/// Moves the volume to `to` over duration seconds; with stopAfter the sound stops at the end.
 		/// </summary>
 		public void Fade(float from, float to, float duration, bool stopAfter)
 		{
@@ -60,7 +60,7 @@ namespace Jalriren.Sound
 		}
 
 		/// <summary>
-		/// 毎フレームの進行：再生位置とフェードを進める
+		/// Per frame: advances the play position and the fade.
 		/// </summary>
 		internal void Advance(float deltaTime)
 		{

@@ -5,20 +5,20 @@ using UnityEngine;
 namespace Jalriren.Sound
 {
 	/// <summary>
-	/// 読み込んだクリップを名前で持ち、再生中の音（Sound）を進めるプレイヤーの基底
+	/// Base of the players: loaded clips by name, and the playing sounds it advances.
 	/// </summary>
 	public abstract class SoundPlayer : MonoBehaviour
 	{
 		protected readonly Dictionary<string, AudioClip> _clips = new Dictionary<string, AudioClip>();
 		protected readonly List<Sound> _sounds = new List<Sound>();
 
-		/// <summary>ループ再生するか（BGM のみ）</summary>
+		/// <summary>Whether the sounds loop (BGM only).</summary>
 		protected virtual bool loop
 		{
 			get { return false; }
 		}
 
-		/// <summary>再生中（一時停止中を含む）の音</summary>
+		/// <summary>The sounds playing, paused ones included.</summary>
 		public IEnumerable<Sound> sounds
 		{
 			get { return _sounds; }
@@ -40,7 +40,7 @@ namespace Jalriren.Sound
 		}
 
 		/// <summary>
-		/// 名前の音を再生する。読み込まれていなければ null
+		/// Plays the named sound; null when it is not loaded.
 		/// </summary>
 		public virtual Sound Play(string name)
 		{
@@ -106,7 +106,7 @@ namespace Jalriren.Sound
 			foreach (var sound in _sounds.ToArray())
 			{
 				sound.Advance(Time.deltaTime);
-				// ループしない音はクリップの長さで終わる（長さの分からないクリップは SE で1秒とする）
+				// A sound that does not loop ends after its clip; clips carry no length here, so one second is used.
 				if (!sound.loop && sound.time >= 1f)
 				{
 					sound.Stop();
