@@ -59,14 +59,6 @@ namespace Jalriren.Core
         }
 
         /// <summary>
-        /// Fades the BGM out.
-        /// </summary>
-        public void StopBGM(float fadeDuration)
-        {
-            bgmPlayer.FadeOutAll(fadeDuration);
-        }
-
-        /// <summary>
         /// Plays a sound effect, loading the clip first when needed.
         /// </summary>
         public void PlaySE(string name)

@@ -66,14 +66,6 @@ namespace Jalriren.Sound
 			return sound;
 		}
 
-		public void Stop(string name)
-		{
-			foreach (var sound in _sounds.Where(s => s.name == name))
-			{
-				sound.Stop();
-			}
-		}
-
 		public void StopAll()
 		{
 			foreach (var sound in _sounds)
