@@ -1,5 +1,7 @@
+using System.IO;
 using Jalriren.Core;
 using Jalriren.SceneController;
+using UnityEngine;
 using Xunit;
 
 namespace Jalriren.Tests
@@ -36,6 +38,7 @@ namespace Jalriren.Tests
 				game.Click("NoButton");
 				game.RunUntil(() => LoginID.Instance.uuid != string.Empty && App.core.playerVO != null, 30f);
 				Assert.True(App.core.playerVO.is_tutorial);
+				Assert.Contains(LoginID.Instance.uuid, File.ReadAllText(Path.Combine(Application.persistentDataPath, "LoginID.json")));
 				game.RunUntil(() => game.Scene == "AssetBundleFirstDownload", 30f);
 			}
 		}
