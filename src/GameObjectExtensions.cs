@@ -8,8 +8,9 @@ public static class GameObjectExtensions
 {
     /// <summary>
     /// The descendant of <paramref name="self"/> named <paramref name="name"/>, searched level by level
-    /// (children, then grandchildren...); inactive objects and what lies under them only with
-    /// <paramref name="includeInactive"/>. When no descendant of that name exists at all, the levels are
+    /// (children, then grandchildren...); what lies under inactive objects only with <paramref name="includeInactive"/>.
+    /// An inactive object of that name answers when no active one does (the screens hide and find again the same
+    /// object, as transform.Find finds inactive children). When no descendant of that name exists at all, the levels are
     /// asked again with transform.Find, so that content a scene or prefab file would hold answers.
     /// Null when nothing is found.
     /// </summary>
@@ -19,7 +20,7 @@ public static class GameObjectExtensions
         {
             return null;
         }
-        bool existsInactive = false;
+        GameObject inactiveMatch = null;
         List<Transform> level = new List<Transform> { self.transform };
         while (level.Count > 0)
         {
@@ -40,7 +41,10 @@ public static class GameObjectExtensions
                         {
                             return child.gameObject;
                         }
-                        existsInactive = true;
+                        if (inactiveMatch == null)
+                        {
+                            inactiveMatch = child.gameObject;
+                        }
                     }
                     if (active || includeInactive)
                     {
@@ -50,9 +54,9 @@ public static class GameObjectExtensions
             }
             level = next;
         }
-        if (existsInactive)
+        if (inactiveMatch != null)
         {
-            return null;
+            return inactiveMatch;
         }
         level = new List<Transform> { self.transform };
         while (level.Count > 0)
