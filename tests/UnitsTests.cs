@@ -61,9 +61,95 @@ namespace Jalriren.Tests
 			}
 		}
 
+		[Fact]
+		public void PartyUnitSelectFillsAnEmptySlotAndTheServerKeepsItWithTheSupportUnit()
+		{
+			using (Game game = LoggedIn())
+			{
+				OpenPartyList(game);
+				Assert.Equal("月姫", TextAt("Party1/Unit1/_charName"));
+				Press("Party1/Unit4/PartyUnit");
+				game.RunUntil(() => game.Scene == "PartyUnitSelect" && game.Text("CurrentUnitNumber") != null);
+				Assert.Equal("討伐隊", game.Text("UnitFaceIcon_103/_overText"));
+				Assert.Equal("修行中", game.Text("UnitFaceIcon_106/_overText"));
+				game.Click("UnitFaceIcon_104");
+				game.RunUntil(() => game.Scene == "PartyList" && TextAt("Party1/Unit4/_charName") == "風姫");
+				Press("Party1/Unit4/SupportUnitButton");
+				game.RunUntil(() => !ButtonAt("Party1/Unit4/SupportUnitButton").interactable);
+
+				game.Click("returnButtonGO");
+				game.RunUntil(() => game.Scene == "UnitMenu");
+				OpenPartyList(game);
+				Assert.Equal("風姫", TextAt("Party1/Unit4/_charName"));
+				Assert.False(ButtonAt("Party1/Unit4/SupportUnitButton").interactable);
+				Assert.True(ButtonAt("Party1/Unit3/SupportUnitButton").interactable);
+			}
+		}
+
+		[Fact]
+		public void TheLastShikihimeOfAPartyCannotBeTakenOut()
+		{
+			using (Game game = LoggedIn())
+			{
+				OpenPartyList(game);
+				Press("Party2/Unit3/PartyUnit");
+				game.RunUntil(() => game.Scene == "PartyUnitSelect" && game.Text("UnitFaceIcon_104/_overText") == "はずす");
+				game.Click("UnitFaceIcon_104");
+				game.WaitForWindow<ConfirmWindow>();
+				Assert.Equal("討伐隊には1体以上の式姫が\n編成されている必要があります", game.Text("MessageText"));
+				game.Click("OnClickRemoveButton");
+				game.Frames(1f);
+				Assert.Equal("PartyUnitSelect", game.Scene);
+			}
+		}
+
+		private static void OpenPartyList(Game game)
+		{
+			if (game.Scene != "UnitMenu")
+			{
+				SceneLoader.Instance.LoadSceneAsync("UnitMenu");
+			}
+			game.RunUntil(() => game.Scene == "UnitMenu");
+			game.Click("OnClickPartyButton");
+			game.RunUntil(() => game.Scene == "PartyList" && TextAt("Party1/Unit2/_charName") == "主人公");
+		}
+
+		/// <summary>Presses the button at PATH ("Party1/Unit4/PartyUnit") of the scene.</summary>
+		private static void Press(string path)
+		{
+			ButtonAt(path).onClick.Invoke();
+		}
+
+		private static Button ButtonAt(string path)
+		{
+			Transform found = EngineLoop.activeScene.transform;
+			foreach (string name in path.Split('/'))
+			{
+				found = found.GetComponentsInChildren<Transform>(true).First(t => t.name == name && t != found);
+			}
+			return found.GetComponentsInChildren<Button>(true).First(b => b.transform == found);
+		}
+
+		/// <summary>The text at PATH of the scene, hidden or not.</summary>
+		private static string TextAt(string path)
+		{
+			Transform found = EngineLoop.activeScene.transform;
+			foreach (string name in path.Split('/'))
+			{
+				found = found.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == name && t != found);
+				if (found == null)
+				{
+					return null;
+				}
+			}
+			Text text = found.GetComponentsInChildren<Text>(true).FirstOrDefault(t => t.transform == found);
+			return text == null ? null : text.text;
+		}
+
 		private static GameObject FindInScene(string name)
 		{
-			return EngineLoop.activeScene.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
+			Transform found = EngineLoop.activeScene.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == name);
+			return found == null ? null : found.gameObject;
 		}
 
 		private void Dump(Game game)

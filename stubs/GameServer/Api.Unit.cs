@@ -391,10 +391,18 @@ namespace GameServer
 			}
 		}
 
+		/// <summary>The parties with every own slot (0-3) in unit_info, an empty one without unit_id: the screens index unit_info by slot.</summary>
 		private JsonObject Parties()
 		{
 			SyncParty();
-			return new JsonObject { ["partyVOs"] = List(Arr(_p, "parties").OrderBy(p => I(p, "index"))) };
+			JsonArray list = List(Arr(_p, "parties").OrderBy(p => I(p, "index")));
+			foreach (JsonObject party in list.OfType<JsonObject>())
+			{
+				JsonArray filled = Arr(party, "unit_info");
+				party["unit_info"] = new JsonArray(Enumerable.Range(0, 4).Select(slot =>
+					C(filled.FirstOrDefault(s => I(s, "unit_index") == slot)) ?? new JsonObject { ["unit_index"] = slot }).ToArray());
+			}
+			return new JsonObject { ["partyVOs"] = list };
 		}
 
 		private JsonObject PartyAt(int index)

@@ -41,7 +41,8 @@ namespace Jalriren.Proxy
 
 		/// <summary>
 		/// The screens name a party by its position in the party list (the carousel index, 0-based);
-		/// the server by PartyVO.index. Without a loaded list the index is taken as position + 1.
+		/// the server by PartyVO.index (0-based too, PartyList and SelectParty index their five pages by it).
+		/// Without a loaded list the index is taken as the position.
 		/// </summary>
 		protected static int PartyIndex(int position)
 		{
@@ -49,7 +50,7 @@ namespace Jalriren.Proxy
 			{
 				return parties[position].index;
 			}
-			return position + 1;
+			return position;
 		}
 
 		protected static void Call(Action callback)
