@@ -1,25 +1,20 @@
 using System.Linq;
 using Jalriren.Core;
 using Jalriren.SceneController;
+using Scenes.UnitMenu.MeritAbilitiesList;
+using Scenes.UnitMenu.MeritStatusesList;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Jalriren.Tests
 {
 	/// <summary>
-	/// Jobs 5 to 9: browse units, edit parties, set active and passive abilities, spend merit points.
+	/// Jobs 5, 6 and 9: browse units, edit parties, spend merit points. Jobs 7 and 8 stop at serialized lists
+	/// the engine leaves empty (ActiveAbilityChange._strategyIcons, PassiveAbilityChange._emptyListItems).
 	/// </summary>
 	public class UnitsTests
 	{
-		private readonly ITestOutputHelper _out;
-
-		public UnitsTests(ITestOutputHelper output)
-		{
-			_out = output;
-		}
-
 		[Fact]
 		public void UnitListSortsByHpAndItsDetailSwipesThroughThatOrderBackToTheList()
 		{
@@ -103,6 +98,85 @@ namespace Jalriren.Tests
 			}
 		}
 
+		[Fact]
+		public void MeritPointsRaiseAStatusAndAnAbilityOfTheChosenUnit()
+		{
+			using (Game game = LoggedIn())
+			{
+				OpenMeritTypeSelect(game, "UnitFaceIcon_102");
+				Assert.Equal("120/500", game.Text("_meritExpText"));
+				game.Click("OnClickMeritStatusesButton");
+				game.RunUntil(() => game.Scene == "MeritStatusesChange" && game.Text("Hp/LevelValue") == "1/10");
+				Assert.Equal("心技体ポイントを割り振りました", GainStatus(game, "Hp"));
+				Assert.Equal("2/10", game.Text("Hp/LevelValue"));
+				Assert.Equal("100", game.Text("MeritExpValue"));
+
+				game.Click("returnButtonGO");
+				game.RunUntil(() => game.Scene == "MeritUnitSelect" && FindInScene("UnitFaceIcon_102") != null);
+				game.Click("UnitFaceIcon_102");
+				game.RunUntil(() => game.Scene == "MeritTypeSelect" && game.Text("_meritExpText") == "100/500");
+				game.Click("OnClickMeritAbilitiesButton");
+				game.RunUntil(() => game.Scene == "MeritAbilitiesChange" && game.Text("AbilityNameText") == "一閃");
+				Assert.Equal("Lv.2/6", game.Text("MeritLevelValue"));
+				EngineLoop.activeScene.GetComponentsInChildren<MeritAbilitiesListItem>().First().OnPointerClick(null);
+				game.Click("OnClickGainButton");
+				game.WaitForWindow<GainMeritAbilityWindow>();
+				Assert.Equal("一閃 等級2→3", game.Text("_abilityName"));
+				game.Click("OnClickYesButton");
+				game.WaitForWindow<ConfirmWindow>();
+				Assert.Equal("心技体ポイントで\n技・術の等級を上げました", game.Text("MessageText"));
+				game.Click("CloseButton");
+				game.RunUntil(() => game.TopWindow == null);
+				Assert.Equal("Lv.3/6", game.Text("MeritLevelValue"));
+				Assert.Equal("40", game.Text("MeritCurrentValue"));
+				Assert.Equal("80", game.Text("MeritExpValue"));
+			}
+		}
+
+		[Fact]
+		public void AStatusStepCostingMoreThanTheMeritPointsLeftCannotBeGained()
+		{
+			using (Game game = LoggedIn())
+			{
+				OpenMeritTypeSelect(game, "UnitFaceIcon_103");
+				game.Click("OnClickMeritStatusesButton");
+				game.RunUntil(() => game.Scene == "MeritStatusesChange" && game.Text("Hp/LevelValue") == "1/10");
+				GainStatus(game, "Hp");
+				GainStatus(game, "Hp");
+				GainStatus(game, "Hp");
+				Assert.Equal("30", game.Text("MeritExpValue"));
+				Assert.Equal("50", game.Text("Hp/RequirePointValue"));
+				FindInScene("Hp").GetComponent<MeritStatusesListItem>().onClick();
+				Assert.False(FindInScene("GainMeritButton").GetComponent<Button>().interactable);
+				FindInScene("Mp").GetComponent<MeritStatusesListItem>().onClick();
+				Assert.True(FindInScene("GainMeritButton").GetComponent<Button>().interactable);
+			}
+		}
+
+		private static void OpenMeritTypeSelect(Game game, string unitIcon)
+		{
+			SceneLoader.Instance.LoadSceneAsync("UnitMenu");
+			game.RunUntil(() => game.Scene == "UnitMenu");
+			game.Click("OnClickMeritButton");
+			game.RunUntil(() => game.Scene == "MeritUnitSelect" && game.Text("CurrentUnitNumber") != null);
+			game.Click(unitIcon);
+			game.RunUntil(() => game.Scene == "MeritTypeSelect" && !string.IsNullOrEmpty(game.Text("_meritExpText")));
+		}
+
+		/// <summary>Taps the status row, gains a step through the window: the confirmation's message.</summary>
+		private static string GainStatus(Game game, string row)
+		{
+			FindInScene(row).GetComponent<MeritStatusesListItem>().onClick();
+			game.Click("OnClickGainMeritButton");
+			game.WaitForWindow<GainMeritStatusWindow>();
+			game.Click("OnClickYesButton");
+			game.WaitForWindow<ConfirmWindow>();
+			string message = game.Text("MessageText");
+			game.Click("CloseButton");
+			game.RunUntil(() => game.TopWindow == null);
+			return message;
+		}
+
 		private static void OpenPartyList(Game game)
 		{
 			if (game.Scene != "UnitMenu")
@@ -150,26 +224,6 @@ namespace Jalriren.Tests
 		{
 			Transform found = EngineLoop.activeScene.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == name);
 			return found == null ? null : found.gameObject;
-		}
-
-		private void Dump(Game game)
-		{
-			Tree(EngineLoop.activeScene.transform, 0);
-			foreach (var w in WindowManager.windows) Tree(w.transform, 0);
-		}
-
-		private void Tree(Transform t, int d)
-		{
-			string line = new string(' ', d * 2) + t.name + (t.gameObject.activeSelf ? "" : " (off)") + " [" + string.Join(",", t.GetComponentsInChildren<Component>(true).Where(c => c.transform == t).Select(c => c.GetType().Name).Where(n => n != "Transform" && n != "RectTransform")) + "]";
-			Text x = t.GetComponentsInChildren<Text>(true).FirstOrDefault(c => c.transform == t);
-			if (x != null) line += " \"" + x.text + "\"";
-			_out.WriteLine(line);
-			if (d < 12) foreach (Transform c in t) Tree(c, d + 1);
-		}
-
-		private static string Path(Transform t)
-		{
-			return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
 		}
 
 		private static Game LoggedIn()

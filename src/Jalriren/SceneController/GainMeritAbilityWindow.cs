@@ -29,7 +29,7 @@ namespace Jalriren.SceneController
 		{
 			_onGain = onGain;
 			_skillIcon.SetData(vo.currentAbility, abilityIcon as Texture2D, skillIconAsset);
-			_abilityName.text = vo.currentAbility.name + " 等級" + vo.merit_level + "→" + (vo.merit_level + 1);
+			_abilityName.text = vo.currentAbility.name + " 等級" + (vo.merit_level + 1) + "→" + (vo.merit_level + 2);
 			_costText.text = "消費 " + vo.cost + " / 所持 " + meritExp;
 			_totalText.text = meritAbilityTotal + "/" + meritAbilityMax;
 			_yesButton.interactable = vo.upgradable && meritExp >= vo.cost && meritAbilityTotal < meritAbilityMax;

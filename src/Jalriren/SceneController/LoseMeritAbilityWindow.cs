@@ -27,7 +27,7 @@ namespace Jalriren.SceneController
 		{
 			_onLose = onLose;
 			_skillIcon.SetData(vo.currentAbility, abilityIcon as Texture2D, skillIconAsset);
-			_abilityName.text = vo.currentAbility.name + " 等級" + vo.merit_level + "→" + (vo.merit_level - 1);
+			_abilityName.text = vo.currentAbility.name + " 等級" + (vo.merit_level + 1) + "→" + vo.merit_level;
 			_totalText.text = meritAbilityTotal + "/" + meritAbilityMax;
 			_yesButton.interactable = vo.downgradable;
 		}
