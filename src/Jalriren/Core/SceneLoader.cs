@@ -136,7 +136,6 @@ namespace Jalriren.Core
                 _cachedScenes[sceneName] = controller;
             }
             _current = controller;
-            _destroyCurrentOnQuit = false;
             controller.useAnimation = useAnimation;
 
             // 3. Before the assets load.
@@ -153,6 +152,8 @@ namespace Jalriren.Core
             {
                 onAssetsLoaded(controller);
             }
+            // A screen that clears the cache while it loads (the field) stays cached after it quits.
+            _destroyCurrentOnQuit = false;
 
             // 6. BGM, display type, enter.
             controller.StartBGM();
