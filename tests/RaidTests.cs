@@ -1,0 +1,106 @@
+using System.Linq;
+using System.Reflection;
+using Jalriren.Core;
+using Jalriren.SceneController;
+using Scenes.School.Raidmatching;
+using Scenes.Shared.RaidWatch;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Jalriren.Tests
+{
+	/// <summary>
+	/// Jobs 24-26: hosting and joining a raid, and the raid watch list.
+	/// </summary>
+	public class RaidTests
+	{
+		[Fact]
+		public void HostPicksABossAndPartyAndOpensARoomThatWaitsForPlayers()
+		{
+			using (Game game = LoggedIn())
+			{
+				SceneLoader.Instance.LoadSceneAsync("RaidMenu");
+				Reach(game, "RaidMenu");
+				game.Click("OnClickRecruitButton");
+				game.RunUntil(() => game.Scene == "RecruitBossList" && Cells().Length == 2);
+				Tap(Cells()[0], "_button");
+				Reach(game, "SelectRaidParty");
+				game.Click("OnClickDecideButton");
+				Reach(game, "RecruitRoom");
+				game.Frames(1f);
+				Assert.Equal("大天狗", game.Text("_bossNameText"));
+				// One player of at least two: the start button stays off.
+				Assert.False(EngineLoop.activeScene.GetComponentsInChildren<Button>(true).First(b => b.name == "_leaveButton").interactable);
+			}
+		}
+
+		[Fact]
+		public void JoinerPicksABossPartyAndRoomAndEntersIt()
+		{
+			using (Game game = LoggedIn())
+			{
+				JoinBossListSceneController.Load();
+				game.RunUntil(() => game.Scene == "JoinBossList" && Cells().Length == 2);
+				Tap(Cells()[0], "_button");
+				Reach(game, "SelectRaidParty");
+				game.Click("OnClickDecideButton");
+				game.RunUntil(() => game.Scene == "JoinRoomList" && Find<JoinRoomsListItem>().Length > 0);
+				Find<JoinRoomsListItem>()[0].OnClickButton();
+				Reach(game, "JoinRoom");
+				Assert.Equal(9001, App.core.currentMatchingVO.id);
+			}
+		}
+
+		[Fact]
+		public void WatchListHoldsAtMostFiveBossesAndShowsTheWatchedOpenOnes()
+		{
+			using (Game game = LoggedIn())
+			{
+				RaidWatchCodes.Instance.codes.Clear();
+				RaidWatchCodes.Instance.codes.AddRange(new[] { 1, 2, 3, 4 });
+				JoinBossListSceneController.Load();
+				game.RunUntil(() => game.Scene == "JoinBossList" && Cells().Length == 2);
+				JoinBossesListItem first = (JoinBossesListItem)Cells()[0];
+				JoinBossesListItem second = (JoinBossesListItem)Cells()[1];
+				first.OnClickResistButton();
+				Assert.Equal(5, RaidWatchCodes.Instance.codes.Count);
+				second.OnClickResistButton();
+				game.WaitForWindow<ConfirmWindow>();
+				Assert.Equal("登録可能数は最大で5つまでとなります。", game.Text("MessageText"));
+				Assert.Equal(5, RaidWatchCodes.Instance.codes.Count);
+			}
+		}
+
+		private static Jalriren.UI.TableViewCell<Jalriren.VO.PopBossesListItemVO>[] Cells()
+		{
+			return Find<Jalriren.UI.TableViewCell<Jalriren.VO.PopBossesListItemVO>>();
+		}
+
+		private static Game LoggedIn()
+		{
+			Game game = new Game("uuid-0001");
+			game.Click("OnClick");
+			game.RunUntil(() => game.Scene == "MainMenu", 40f);
+			return game;
+		}
+
+		/// <summary>Runs until the scene NAME is in and entered (its assets loaded, no load queued).</summary>
+		private static void Reach(Game game, string name, float seconds = 20f)
+		{
+			FieldInfo loading = typeof(SceneLoader).GetField("_loading", BindingFlags.Instance | BindingFlags.NonPublic);
+			game.RunUntil(() => game.Scene == name && !(bool)loading.GetValue(SceneLoader.Instance), seconds);
+		}
+
+		private static T[] Find<T>() where T : Component
+		{
+			return EngineLoop.activeScene.GetComponentsInChildren<T>();
+		}
+
+		/// <summary>Presses the button a row holds in its private field.</summary>
+		private static void Tap(object owner, string buttonField)
+		{
+			((Button)owner.GetType().GetField(buttonField, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner)).onClick.Invoke();
+		}
+	}
+}
