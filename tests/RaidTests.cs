@@ -69,6 +69,17 @@ namespace Jalriren.Tests
 				game.WaitForWindow<ConfirmWindow>();
 				Assert.Equal("登録可能数は最大で5つまでとなります。", game.Text("MessageText"));
 				Assert.Equal(5, RaidWatchCodes.Instance.codes.Count);
+				game.Click("CloseButton");
+
+				// The shared panel, as the scene file holds it: only the watched bosses open now stay.
+				RaidWatch panel = GameObject.Find("RaidWatch").GetComponent<RaidWatch>();
+				game.Frames(0.2f);
+				panel.OnClickRaidWatchButton();
+				game.RunUntil(() => panel.GetComponentsInChildren<RaidWatchListItem>().Length == 1);
+				Assert.Equal(new[] { 701 }, RaidWatchCodes.Instance.codes);
+				Assert.Equal("1/5", game.Text("resistNum"));
+				panel.GetComponentInChildren<RaidWatchListItem>().GetComponentInChildren<Button>().onClick.Invoke();
+				Reach(game, "SelectRaidParty");
 			}
 		}
 
