@@ -70,6 +70,44 @@ namespace Jalriren.Tests
 			}
 		}
 
+		[Fact]
+		public void LeavingTheFieldShowsTheResultsFriendRequestRankUpAndNewArea()
+		{
+			using (Game game = LoggedIn())
+			{
+				EnterArea(game, 1, 12);
+				int rank = App.core.playerVO.rank;
+				// What the field's exit point does (its map stops at the limit above): the server's result, then the screens.
+				ExpeditionResultVO result = null;
+				App.proxy.soloBattleProxy.Exit(vo => result = vo);
+				game.RunUntil(() => result != null);
+				Assert.Equal(80, result.money);
+				SceneLoader.Instance.LoadSceneAsync("ExpeditionResultExp",
+					c => ((ExpeditionResultExpSceneController)c).BuildLoadAsseBundleNameList(result),
+					c => ((ExpeditionResultExpSceneController)c).Initialize(result, -1));
+				Reach(game, "ExpeditionResultExp");
+				game.Click("OnClickNextButton");
+				Reach(game, "ExpeditionResultDrop");
+				game.Frames(3f);
+				game.Click("OnClickNextPage");
+
+				// The helper's owner is no friend: the request screen, then the area list.
+				Reach(game, "FriendApplication");
+				Assert.Equal("れん", game.Text("_playerNameText"));
+				game.Click("OnClickApplicationButton");
+				game.WaitForWindow<ConfirmWindow>();
+				Assert.Equal("フレンド申請を行いました", game.Text("MessageText"));
+				game.Click("CloseButton");
+				game.WaitForWindow<RankUpWindow>();
+				Assert.Equal("ランクが1上がりました", game.Text("_rankText"));
+				Assert.Equal("SoloBattleAreaList", game.Scene);
+				game.Click("OnClickCloseButton");
+				game.WaitForWindow<OpenAreaDialog>();
+				Assert.Contains(game.TopWindow.GetComponentsInChildren<Text>(), t => t.text.Contains("京の都 鴨川"));
+				game.RunUntil(() => App.core.playerVO.rank == rank + 1);
+			}
+		}
+
 		private static Game LoggedIn()
 		{
 			Game game = new Game("uuid-0001");
@@ -85,7 +123,7 @@ namespace Jalriren.Tests
 			PlayerRentalVO rental = null;
 			bool entered = false;
 			App.proxy.fieldProxy.GetRegions(region, false, areas => areaVO = areas.First(a => a.code == area));
-			App.proxy.playerRentalProxy.List(rentals => rental = rentals[0]);
+			App.proxy.playerRentalProxy.List(rentals => rental = rentals.First(r => !r.is_friend));
 			game.RunUntil(() => areaVO != null && rental != null);
 			App.proxy.playerRentalProxy.setFieldParty(0, rental, area, units =>
 			{

@@ -11,7 +11,7 @@ namespace GameServer
 	/// - enemy pops: each field point of "$fields" names its enemy group, and a solo battle's enemies are that
 	///   group's "enemy_units" at full HP; raid bosses stand at their "$enemyPops" row and column; clearing an area pays
 	///   required_ap x 10 money and the area's exp to each field party unit, and opens the areas whose "$open_after"
-	///   is that area;
+	///   is that area; the area's exp is also the player's rank exp, and each 50 of it raises the rank and max AP by one;
 	/// - a raid battle's enemy is the room's boss; the fight runs in the battle stand-in (RaidBattleHost, opened by
 	///   battle/enemy_pop, joined by battle/match_join); battle/finish reports its result and a win pays the boss's
 	///   "$money" and its "$drop_item";
@@ -158,12 +158,22 @@ namespace GameServer
 				}
 				Achieve(I(area, "code"));
 				_p.Remove("$field_run");
+				int rankExp = I(_p, "$rank_exp");
+				_p["$rank_exp"] = rankExp + I(area, "exp");
+				int upRank = (rankExp + I(area, "exp")) / 50 - rankExp / 50;
+				PV["rank"] = I(PV, "rank") + upRank;
+				PV["max_ap"] = I(PV, "max_ap") + upRank;
+				JsonObject helper = Arr(run, "units").OfType<JsonObject>().FirstOrDefault(u => !B(u, "isOwn"));
+				JsonObject owner = helper == null ? null : (JsonObject)Player(I(helper, "player_id"))["playerVO"];
 				return new JsonObject
 				{
 					["expeditionResultVO"] = new JsonObject
 					{
 						["region_name"] = S(region, "name"), ["region_id"] = I(region, "id"), ["is_event"] = B(region, "$is_event"),
 						["map_name"] = S(area, "name"), ["money"] = money, ["exp"] = I(area, "exp"), ["open_areas"] = OpenAfter(I(area, "code")),
+						["rank_exp"] = I(area, "exp"), ["up_rank_num"] = upRank, ["up_max_ap"] = upRank,
+						["rental_owner_is_friend"] = owner != null && IsFriend(_p, I(owner, "id")),
+						["rental_owner_name"] = S(owner, "name"), ["rental_owner_rank"] = I(owner, "rank"),
 					}
 				};
 			};
@@ -344,7 +354,12 @@ namespace GameServer
 				if (!open.Any(c => Str(c) == S(area, "code")))
 				{
 					open.Add(S(area, "code"));
-					opened.Add(new JsonObject { ["area_code"] = S(area, "code"), ["name"] = S(area, "name") });
+					JsonObject region = Find(_w["regions"], "code", I(area, "region_code"));
+					opened.Add(new JsonObject
+					{
+						["area_code"] = S(area, "code"), ["area_name"] = S(area, "name"), ["region_code"] = S(area, "region_code"),
+						["region_name"] = S(region, "name"), ["story"] = I(area, "start_story_code") > 0 ? "true" : "false",
+					});
 				}
 			}
 			return opened;
