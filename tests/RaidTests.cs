@@ -16,7 +16,7 @@ namespace Jalriren.Tests
 	public class RaidTests
 	{
 		[Fact]
-		public void HostPicksABossAndPartyAndOpensARoomThatWaitsForPlayers()
+		public void HostOpensARoomThatStartsOnceASecondPlayerJoinsAndFightsTheBoss()
 		{
 			using (Game game = LoggedIn())
 			{
@@ -32,6 +32,16 @@ namespace Jalriren.Tests
 				Assert.Equal("大天狗", game.Text("_bossNameText"));
 				// One player of at least two: the start button stays off.
 				Assert.False(EngineLoop.activeScene.GetComponentsInChildren<Button>(true).First(b => b.name == "_leaveButton").interactable);
+
+				// A second player (player 4, through the web API) joins: the start opens, the raid runs to its result.
+				JoinAs(game, "uuid-0004", App.core.currentMatchingVO.id);
+				game.RunUntil(() => EngineLoop.activeScene.GetComponentsInChildren<Button>(true).First(b => b.name == "_leaveButton").interactable);
+				game.Click("OnClickBattleStartButton");
+				game.RunUntil(() => game.Scene == "RaidBattle", 30f);
+				// The boss (5000 HP, hitting for 630) beats two parties: lost, back to the raid menu.
+				game.RunUntil(() => game.Scene != "RaidBattle" && game.Scene != null, 120f);
+				Assert.Equal("RaidMenu", game.Scene);
+				Assert.Equal(2, App.core.currentBattleVO.battleResultVO.battle_result);
 			}
 		}
 
@@ -86,6 +96,23 @@ namespace Jalriren.Tests
 		private static Jalriren.UI.TableViewCell<Jalriren.VO.PopBossesListItemVO>[] Cells()
 		{
 			return Find<Jalriren.UI.TableViewCell<Jalriren.VO.PopBossesListItemVO>>();
+		}
+
+		/// <summary>Another player, logged in by uuid, joins the room through the web API.</summary>
+		private static void JoinAs(Game game, string uuid, int matchingId)
+		{
+			using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
+			{
+				string token = (string)Post(http, game, "auth/login", "uuid=" + uuid)["token"];
+				Post(http, game, "matching/join", "token=" + token + "&matching_id=" + matchingId);
+			}
+		}
+
+		private static LitJson.JsonData Post(System.Net.Http.HttpClient http, Game game, string endpoint, string form)
+		{
+			System.Net.Http.StringContent content = new System.Net.Http.StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded");
+			string answer = http.PostAsync(game.server.Url + "/api/" + endpoint, content).Result.Content.ReadAsStringAsync().Result;
+			return LitJson.JsonMapper.ToObject(answer)["response"]["body"];
 		}
 
 		private static Game LoggedIn()
