@@ -46,7 +46,7 @@ namespace Jalriren.Tests
 		}
 
 		[Fact]
-		public void JoinerPicksABossPartyAndRoomAndEntersIt()
+		public void JoinerIsRefusedAFullRoomAndEntersItOnceASeatIsFree()
 		{
 			using (Game game = LoggedIn())
 			{
@@ -56,6 +56,21 @@ namespace Jalriren.Tests
 				Reach(game, "SelectRaidParty");
 				game.Click("OnClickDecideButton");
 				game.RunUntil(() => game.Scene == "JoinRoomList" && Find<JoinRoomsListItem>().Length > 0);
+
+				// Three others fill the room to its four: refused with the reason.
+				JoinAs(game, "uuid-0004", 9001);
+				JoinAs(game, "uuid-0006", 9001);
+				string seventh = JoinAs(game, "uuid-0007", 9001);
+				Find<JoinRoomsListItem>()[0].OnClickButton();
+				game.WaitForWindow<ConfirmWindow>();
+				Assert.Equal("人数が満員に達しています", game.Text("MessageText"));
+				game.Click("CloseButton");
+
+				using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
+				{
+					Post(http, game, "matching/quit", "token=" + seventh);
+				}
+				game.RunUntil(() => game.TopWindow == null && Find<JoinRoomsListItem>().Length > 0);
 				Find<JoinRoomsListItem>()[0].OnClickButton();
 				Reach(game, "JoinRoom");
 				Assert.Equal(9001, App.core.currentMatchingVO.id);
@@ -99,12 +114,13 @@ namespace Jalriren.Tests
 		}
 
 		/// <summary>Another player, logged in by uuid, joins the room through the web API.</summary>
-		private static void JoinAs(Game game, string uuid, int matchingId)
+		private static string JoinAs(Game game, string uuid, int matchingId)
 		{
 			using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
 			{
 				string token = (string)Post(http, game, "auth/login", "uuid=" + uuid)["token"];
 				Post(http, game, "matching/join", "token=" + token + "&matching_id=" + matchingId);
+				return token;
 			}
 		}
 
