@@ -25,9 +25,10 @@ namespace Jalriren.Proxy
 			int itemCode = enchantVO != null && enchantVO.itemVO != null ? enchantVO.itemVO.code : 0;
 			Request("enchant/enchant", Args("equipment_id", equipmentVO.id, "item_code", itemCode), body =>
 			{
-				JsonHelper.Merge(equipmentVO, JsonHelper.Get(body, "equipmentVO"));
+				// A new VO, so the caller still holds the equipment as it was before.
+				EquipmentVO afterEquipmentVO = JsonHelper.Read<EquipmentVO>(body, "equipmentVO");
 				EnchantInfoVO enchantInfoVO = JsonHelper.Read<EnchantInfoVO>(body, "enchantInfoVO");
-				ReloadInventory(() => callback(equipmentVO, enchantInfoVO));
+				ReloadInventory(() => callback(afterEquipmentVO, enchantInfoVO));
 			});
 		}
 	}

@@ -83,6 +83,8 @@ namespace Jalriren.SceneController
 				}
 				var enchantVO = new EnchantVO();
 				enchantVO.itemVO = itemVO;
+				// The item's own enchantment is its one candidate, at its effect value.
+				enchantVO.enchant_infoVO.Add(new EnchantInfoVO { description = itemVO.description, ratio = itemVO.exp_value });
 				enchantVOs.Add(enchantVO);
 			}
 			return enchantVOs;
