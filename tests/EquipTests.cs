@@ -97,7 +97,11 @@ namespace Jalriren.Tests
 				game.Click("OnClickEvolveButton");
 				game.WaitForWindow<YesNoWindow>();
 				game.Click("YesButton");
+				game.RunUntil(() => SceneLoader.Instance.currentSceneName == "Evolve");
+				game.Click("OnClickSkipButton");
 				Wait(game, "EvolveResult");
+				game.Frames(3f);
+				Assert.Equal("桜鬼", game.Text("BaseInfo/_jobName"));
 
 				game.Click("OnClickCloseButton");
 				game.RunUntil(() => StoryButton("StorySkipButton") != null);
@@ -164,8 +168,14 @@ namespace Jalriren.Tests
 				game.WaitForWindow<YesNoWindow>();
 				game.Click("YesButton");
 				game.RunUntil(() => game.TopWindow is DisenchantResultWindow);
-				game.Click("OnClickDetailButton");
-				game.WaitForWindow<DisenchantResultDetailWindow>();
+				Assert.Equal("攻撃力+5%", game.Text("EnchantDescription/Text"));
+				game.Click("OnClickCloseButton");
+				Wait(game, "DisenchantTargetEquipmentList");
+				Assert.Empty(Rows());
+				bool loaded = false;
+				App.proxy.inventoryProxy.LoadAllEquipments(() => loaded = true);
+				game.RunUntil(() => loaded);
+				Assert.Equal(0, App.core.equipmentVOs.First(equipmentVO => equipmentVO.id == 201).enchant_count);
 			}
 		}
 

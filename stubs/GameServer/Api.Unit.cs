@@ -14,6 +14,7 @@ namespace GameServer
 	/// - evolve: the unit takes the "$evolutions" success job, or its accident job when one exists, dont_accident is off
 	///   and the unit id is even;
 	/// - enchant: the magatama adds an enchant "description" of the item with ratio = the item's exp_value (else rarity x 2.5);
+	///   disenchant removes the equipment's last enchant;
 	/// - travel: gameInfoVO.travel_sec of waiting; the reward is 100 x job_level money, 20 x job_level exp and one
 	///   "$travel_reward_item";
 	/// - summon: gold draws cycle through the gold gachaVOs' units, friend draws through "$friendGachaItems", in order,
@@ -267,6 +268,20 @@ namespace GameServer
 				e["enchant_count"] = I(e, "enchant_count") + 1;
 				e["enchant_description"] = string.Join("\n", Arr(e, "enchant_infoVOs").Select(x => S(x, "description")));
 				return new JsonObject { ["equipmentVO"] = C(e), ["enchantInfoVO"] = C(info) };
+			};
+			_h["enchant/disenchant"] = () =>
+			{
+				JsonObject e = Equipment();
+				JsonArray infos = Arr(e, "enchant_infoVOs");
+				if (infos.Count == 0)
+				{
+					throw Fail("付呪されていません");
+				}
+				JsonNode removed = infos[infos.Count - 1];
+				infos.RemoveAt(infos.Count - 1);
+				e["enchant_count"] = Math.Max(0, I(e, "enchant_count") - 1);
+				e["enchant_description"] = string.Join("\n", infos.Select(x => S(x, "description")));
+				return new JsonObject { ["equipmentVO"] = C(e), ["enchantInfoVO"] = C(removed) };
 			};
 
 			// ---- travel ----

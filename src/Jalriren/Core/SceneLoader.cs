@@ -154,11 +154,18 @@ namespace Jalriren.Core
                 onAssetsLoaded(controller);
             }
 
-            // 6. BGM, display type, enter.
+            // 6. BGM, display type, enter; a request made meanwhile starts only after onBeforeEnter,
+            // so it can't quit (and dispose) this screen before it has entered.
             controller.StartBGM();
             ApplyDisplayType(controller.displayType);
-            NextRequest();
-            controller.Enter();
+            try
+            {
+                controller.Enter();
+            }
+            finally
+            {
+                NextRequest();
+            }
         }
 
         IEnumerator QuitCurrent(bool useAnimation)

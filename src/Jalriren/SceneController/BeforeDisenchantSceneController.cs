@@ -94,12 +94,12 @@ namespace Jalriren.SceneController
 			EquipmentVO equipmentVO = _equipmentVO;
 			WindowManager.OpenWithModal(YesNoWindow.Build("確認", "付呪を解除しますか？", () =>
 			{
-				EnchantInfoVO removed = equipmentVO.enchant_infoVOs[equipmentVO.enchant_infoVOs.Count - 1];
-				equipmentVO.enchant_infoVOs.RemoveAt(equipmentVO.enchant_infoVOs.Count - 1);
-				equipmentVO.enchant_count = System.Math.Max(0, equipmentVO.enchant_count - 1);
-				var window = Instantiate(_disenchantResultWindowPrefab).GetComponent<DisenchantResultWindow>();
-				window.Initialize(equipmentVO, equipmentVO, removed, _equipmentIconTextures, WearerTexture());
-				WindowManager.OpenWithModal(window, true);
+				App.proxy.enchantProxy.Disenchant(equipmentVO, (afterEquipmentVO, removed) =>
+				{
+					var window = Instantiate(_disenchantResultWindowPrefab).GetComponent<DisenchantResultWindow>();
+					window.Initialize(equipmentVO, afterEquipmentVO, removed, _equipmentIconTextures, WearerTexture());
+					WindowManager.OpenWithModal(window, true);
+				});
 			}), true);
 		}
 
