@@ -94,6 +94,7 @@ namespace Jalriren.Tests
 				Assert.False(Icon("UnitFaceIcon_103").GetComponent<Button>().interactable);
 				Tap(game, "UnitFaceIcon_102");
 				Wait(game, "BeforeEvolve");
+				Assert.True(Find("EvolveButton").GetComponent<Button>().interactable);
 				game.Click("OnClickEvolveButton");
 				game.WaitForWindow<YesNoWindow>();
 				game.Click("YesButton");
@@ -109,6 +110,22 @@ namespace Jalriren.Tests
 				Wait(game, "EvolveUnitSelect");
 				ReloadUnits(game);
 				Assert.Equal(2101, App.core.unitVOs.First(unitVO => unitVO.id == 102).job_code);
+			}
+		}
+
+		[Fact]
+		public void EvolveIsOnlyOfferedForTheSoulKindThePlayerHasEnoughOf()
+		{
+			using (Game game = LogIn())
+			{
+				EvolveUnitSelectSceneController.Load();
+				Wait(game, "EvolveUnitSelect");
+				Tap(game, "UnitFaceIcon_104");
+				Wait(game, "BeforeEvolve");
+				Button evolve = Find("EvolveButton").GetComponent<Button>();
+				Assert.False(evolve.interactable);
+				game.Click("OnClickSelectedSoulTab");
+				Assert.True(evolve.interactable);
 			}
 		}
 

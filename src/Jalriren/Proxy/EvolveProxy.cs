@@ -6,14 +6,19 @@ using Jalriren.VO;
 namespace Jalriren.Proxy
 {
 	/// <summary>
-	/// Unit evolution: the outcome preview and the evolution itself, which consumes souls and items
+	/// Unit evolution: the outcome preview (with the bag) and the evolution itself, which consumes souls and items
 	/// (the bag is re-read) and changes the unit (merged into the own unit).
 	/// </summary>
 	public class EvolveProxy : ProxyBase
 	{
 		public void Show(UnitVO unitVO, Action<EvolveVO> callback)
 		{
-			Request("evolve/show", Args("unit_id", unitVO.id), body => callback(JsonHelper.Read<EvolveVO>(body, "evolveVO")));
+			// The bag is read too: the preview compares the held souls and items with the requirements.
+			Request("evolve/show", Args("unit_id", unitVO.id), body =>
+			{
+				EvolveVO evolveVO = JsonHelper.Read<EvolveVO>(body, "evolveVO");
+				ReloadInventory(() => callback(evolveVO));
+			});
 		}
 
 		/// <summary>
