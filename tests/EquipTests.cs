@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Jalriren.Core;
+using Jalriren.Proxy;
 using Jalriren.SceneController;
 using Jalriren.VO;
 using UnityEngine;
@@ -49,9 +50,10 @@ namespace Jalriren.Tests
 			{
 				Tap(game, "UnitFaceIcon_105");
 				Wait(game, "BeforeCompose");
+				Find("_useSecretBookToggle").GetComponent<Toggle>().isOn = true;
 				game.Click("OnClickComposeButton");
 				game.WaitForWindow<YesNoWindow>();
-				Assert.StartsWith("選択した式姫を合体しますか？", game.Text("MessageText"));
+				Assert.Equal("選択した式姫を合体しますか？\n\n※式姫合体の秘伝書を1個使用します\n\n所持数: 2", game.Text("MessageText"));
 				game.Click("YesButton");
 				Wait(game, "ComposeResult");
 				game.Click("OnClickCloseButton");
@@ -60,6 +62,7 @@ namespace Jalriren.Tests
 				ReloadUnits(game);
 				Assert.Null(App.core.unitVOs.FirstOrDefault(unitVO => unitVO.id == 105));
 				Assert.Equal(10510 + 100, App.core.unitVOs.First(unitVO => unitVO.id == 102).exp);
+				Assert.Equal(1, InventoryProxy.GetItemNumFromSoul(1401));
 			}
 		}
 
