@@ -155,11 +155,18 @@ namespace Jalriren.Core
             // A screen that clears the cache while it loads (the field) stays cached after it quits.
             _destroyCurrentOnQuit = false;
 
-            // 6. BGM, display type, enter.
+            // 6. BGM, display type, enter; a request made meanwhile starts only after onBeforeEnter,
+            // so it can't quit (and dispose) this screen before it has entered.
             controller.StartBGM();
             ApplyDisplayType(controller.displayType);
-            NextRequest();
-            controller.Enter();
+            try
+            {
+                controller.Enter();
+            }
+            finally
+            {
+                NextRequest();
+            }
         }
 
         IEnumerator QuitCurrent(bool useAnimation)
