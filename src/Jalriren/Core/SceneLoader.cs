@@ -157,8 +157,16 @@ namespace Jalriren.Core
             // 6. BGM, display type, enter.
             controller.StartBGM();
             ApplyDisplayType(controller.displayType);
-            NextRequest();
-            controller.Enter();
+            // A request made meanwhile (e.g. a raid restart answered during the load) starts only after
+            // this screen has entered, so it never quits a screen that has not entered yet.
+            try
+            {
+                controller.Enter();
+            }
+            finally
+            {
+                NextRequest();
+            }
         }
 
         IEnumerator QuitCurrent(bool useAnimation)
