@@ -108,6 +108,34 @@ namespace Jalriren.Tests
 			}
 		}
 
+		[Fact]
+		public void TheGuideSkipsStepsWhoseScreenIsNotOpenAndLeavesAFinishedTutorialBattleAlone()
+		{
+			using (Game game = new Game("uuid-0001"))
+			{
+				game.Click("OnClick");
+				game.RunUntil(() => SceneLoader.Instance.currentSceneName == "MainMenu", 40f);
+
+				// Step 3 belongs to the area list and step 2 to the region list: neither plays on the main menu.
+				App.core.playerVO.client_tutorial_step = 3;
+				TutorialManager.Instance.execStep();
+				Assert.Equal(3, App.core.playerVO.client_tutorial_step);
+				App.core.playerVO.client_tutorial_step = 1;
+				TutorialManager.Instance.execStep();
+				Assert.Equal(2, App.core.playerVO.client_tutorial_step);
+
+				// This player has finished the tutorial battle: it runs to its end with no guide pausing it.
+				bool paused = false;
+				TutorialSoloBattleScene.Load(1, 504);
+				game.RunUntil(() =>
+				{
+					paused |= Time.timeScale == 0f;
+					return SceneLoader.Instance.currentSceneName == "SoloBattleField";
+				}, 30f);
+				Assert.False(paused);
+			}
+		}
+
 		/// <summary>Runs frames for the given real seconds, so that server answers come in.</summary>
 		private static void WaitRealTime(Game game, float seconds)
 		{
