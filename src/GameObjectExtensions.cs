@@ -8,12 +8,12 @@ public static class GameObjectExtensions
 {
     /// <summary>
     /// The descendant of <paramref name="self"/> named <paramref name="name"/>, searched level by level
-    /// (children, then grandchildren...); inactive objects and what lies under them only with
-    /// <paramref name="includeInactive"/>. When no descendant of that name exists at all, the levels are
+    /// (children, then grandchildren...); inactive objects and what lies under them too unless
+    /// <paramref name="includeInactive"/> is false (callers find a hidden button to show it again). When no descendant of that name exists at all, the levels are
     /// asked again with transform.Find, so that content a scene or prefab file would hold answers.
     /// Null when nothing is found.
     /// </summary>
-    public static GameObject FindDeep(this GameObject self, string name, bool includeInactive = false)
+    public static GameObject FindDeep(this GameObject self, string name, bool includeInactive = true)
     {
         if (self == null)
         {
@@ -82,7 +82,7 @@ public static class GameObjectExtensions
     /// <summary>
     /// FindDeep, then the found object's component T (null when either is missing).
     /// </summary>
-    public static T FindDeep<T>(this GameObject self, string name, bool includeInactive = false) where T : Component
+    public static T FindDeep<T>(this GameObject self, string name, bool includeInactive = true) where T : Component
     {
         GameObject found = FindDeep(self, name, includeInactive);
         return found == null ? null : found.GetComponent<T>();
@@ -91,7 +91,7 @@ public static class GameObjectExtensions
     /// <summary>
     /// FindDeep from the component's GameObject.
     /// </summary>
-    public static GameObject FindDeep(this Component self, string name, bool includeInactive = false)
+    public static GameObject FindDeep(this Component self, string name, bool includeInactive = true)
     {
         return self == null ? null : FindDeep(self.gameObject, name, includeInactive);
     }
