@@ -2,7 +2,11 @@ using System.Linq;
 using Jalriren.Core;
 using Jalriren.SceneController;
 using UnityEngine;
+using Jalriren.UI;
+using Jalriren.VO;
 using Scenes.FriendMenu.FriendList;
+using Scenes.School.Quest;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Jalriren.Tests
@@ -185,9 +189,107 @@ namespace Jalriren.Tests
 			}
 		}
 
+		private static T Named<T>(Game game, string name) where T : Component
+		{
+			return EngineLoop.activeScene.GetComponentsInChildren<T>(true).First(c => c.name == name);
+		}
+
 		private static UnityEngine.UI.InputField Field(Game game, string name)
 		{
 			return EngineLoop.activeScene.GetComponentsInChildren<UnityEngine.UI.InputField>().First(f => f.name == name);
+		}
+
+		[Fact]
+		public void Job32QuestRewardIsReceivedThenItsExpIsShown()
+		{
+			using (Game game = MainMenu())
+			{
+				int money = App.core.playerVO.money;
+				game.Click("OnClickQuestButton");
+				Open(game, "Quest");
+				QuestListItem row = EngineLoop.activeScene.transform.Find("QuestListItem").gameObject.GetComponent<QuestListItem>();
+				QuestVO quest = new QuestVO { id = 401, npc_code = 101, quest_type = 1, status = 2, title = "鉄鉱石の納品", reward_money = 500, reward_exp = 100, wday_type = -1 };
+				Transform scene = EngineLoop.activeScene.transform;
+				row.UpdateContent(new QuestsListItemVO
+				{
+					questVO = quest, leftSecFromAPICalled = new UniRx.ReactiveProperty<float>(0f),
+					itemIconTextures = scene.Find("ItemIconTextures").gameObject.GetComponent<ItemIconTextures>(),
+					equipmentIconTextures = scene.Find("EquipmentIconTextures").gameObject.GetComponent<EquipmentIconTextures>(),
+					soulIconTextures = scene.Find("SoulIconTextures").gameObject.GetComponent<SoulIconTextures>(),
+				});
+				Button receive = row.GetComponentsInChildren<Button>(true).First(b => b.name == "_receiveButton");
+				receive.onClick.Invoke();
+				Assert.False(receive.interactable);
+				Assert.Equal("報酬を受け取りました", Confirm(game));
+				Assert.Equal(money + 500, App.core.playerVO.money);
+				Open(game, "QuestResultExp");
+				game.Click("OnClickCloseButton");
+				Open(game, "Quest");
+			}
+		}
+
+		[Fact]
+		public void Job33EnemyCatalogListCountsTheRewardableEntries()
+		{
+			using (Game game = MainMenu())
+			{
+				SchoolSceneController.Load();
+				Open(game, "School");
+				game.Click("OnClickEnemyCatalogButton");
+				Open(game, "EnemyCatalogList");
+				Assert.Equal("1/3", game.Text("_completeFractionText"));
+				Assert.True(Shown(game, "_rewardableTextGO"));
+			}
+		}
+
+		[Fact]
+		public void Job34SoulsAreExchangedForItems()
+		{
+			using (Game game = MainMenu())
+			{
+				SchoolSceneController.Load();
+				Open(game, "School");
+				game.Click("OnClickExchangeButton");
+				Open(game, "ExchangeSoulList");
+				Row(game, 1);
+				Open(game, "ExchangeSoulDetail");
+				Assert.Equal("3", game.Text("availableRewardItemNum"));
+				Assert.False(Named<Button>(game, "tradeButton").interactable);
+				for (int i = 0; i < 5; i++)
+				{
+					game.Click("plusButton");
+				}
+				Assert.Equal("3", game.Text("tradeItemNum"));
+				Assert.False(Named<Button>(game, "plusButton").interactable);
+				game.Click("tradeButton");
+				game.WaitForWindow<YesNoWindow>();
+				Assert.Equal("交換を実行しますか？", game.Text("MessageText"));
+				game.Click("YesButton");
+				Assert.Equal("翡翠を3個交換しました。", Confirm(game));
+				Open(game, "ExchangeSoulList");
+				Row(game, 1);
+				Open(game, "ExchangeSoulDetail");
+				Assert.Equal("5 / 99", game.Text("haveRewardItemNum"));
+				Assert.Equal("0", game.Text("haveSoulGO1/ItemNum"));
+				Assert.Equal("0", game.Text("availableRewardItemNum"));
+			}
+		}
+
+		[Fact]
+		public void Job35PurchaseInformationShowsBothBalances()
+		{
+			using (Game game = MainMenu())
+			{
+				game.server.Pay(1, 12345);
+				game.Click("OnClickOtherMenuButton");
+				Open(game, "OtherMenu");
+				game.Click("OnClickBuyInformationButton");
+				Open(game, "BuyInformation");
+				Assert.Equal("500", game.Text("_freePointText"));
+				Assert.Equal("12,345", game.Text("_chargePointText"));
+				game.Click("OnClickReturn");
+				Open(game, "OtherMenu");
+			}
 		}
 
 		/// <summary>Runs until the scene NAME is shown and the scene loader has nothing more to do.</summary>
@@ -201,10 +303,10 @@ namespace Jalriren.Tests
 		/// <summary>Closes the confirm window on top and returns its message.</summary>
 		private static string Confirm(Game game)
 		{
-			game.WaitForWindow<ConfirmWindow>();
+			ConfirmWindow window = game.WaitForWindow<ConfirmWindow>();
 			string message = game.Text("MessageText");
 			game.Click("CloseButton");
-			game.RunUntil(() => !(game.TopWindow is ConfirmWindow));
+			game.RunUntil(() => !ReferenceEquals(game.TopWindow, window));
 			game.Frames(0.2f);
 			return message;
 		}
@@ -225,7 +327,9 @@ namespace Jalriren.Tests
 		private static void Row(Game game, int index)
 		{
 			Transform content = EngineLoop.activeScene.GetComponentsInChildren<Transform>().First(t => t.name == "Content");
-			content.GetChild(index).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+			Transform row = content.GetChild(index);
+			Transform button = row.GetComponentsInChildren<Transform>().FirstOrDefault(t => t.name == "_button") ?? row;
+			button.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 		}
 
 		private static Game MainMenu()

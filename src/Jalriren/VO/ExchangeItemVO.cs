@@ -81,15 +81,14 @@ namespace Jalriren.VO {
 					return 0;
 				}
 
-				int result = 0;
+				int result = -1;
 				
 				if (exchangeItemMasterVO.require_count1 > 0)
 				{
 					int calc = has_require_item_num1 / exchangeItemMasterVO.require_count1;
 					
-					// result == 0 doubles as "unset", so a slot that gives 0 can be replaced by a
-					// later slot's larger value.
-					if (result == 0 || result > calc)
+					// result < 0 means "unset"; a slot that gives 0 keeps the result at 0.
+					if (result < 0 || result > calc)
 					{
 						result = calc;
 					}
@@ -99,7 +98,7 @@ namespace Jalriren.VO {
 				{
 					int calc = has_require_item_num2 / exchangeItemMasterVO.require_count2;
 					
-					if (result == 0 || result > calc)
+					if (result < 0 || result > calc)
 					{
 						result = calc;
 					}
@@ -109,7 +108,7 @@ namespace Jalriren.VO {
 				{
 					int calc = has_require_item_num3 / exchangeItemMasterVO.require_count3;
 					
-					if (result == 0 || result > calc)
+					if (result < 0 || result > calc)
 					{
 						result = calc;
 					}
