@@ -2,6 +2,7 @@ using System.Linq;
 using Jalriren.Core;
 using Jalriren.SceneController;
 using UnityEngine;
+using Jalriren.LocalDebug;
 using Jalriren.UI;
 using Jalriren.VO;
 using Scenes.FriendMenu.FriendList;
@@ -289,6 +290,42 @@ namespace Jalriren.Tests
 				Assert.Equal("12,345", game.Text("_chargePointText"));
 				game.Click("OnClickReturn");
 				Open(game, "OtherMenu");
+			}
+		}
+
+		[Fact]
+		public void Job36BundleCheckShowsEachBossChipThenCompletes()
+		{
+			using (Game game = new Game())
+			{
+				game.Click("OnClickDebugLogin");
+				game.Type("InputField", "1");
+				game.Type("IpAddrInputField", game.server.Url.Substring("http://".Length));
+				game.Click("OnClickUserIdLogin");
+				game.RunUntil(() => game.Scene == "AssetBundleCheck", 40f);
+				game.Click("OnClickCheckBossChip");
+				game.RunUntil(() => game.Text("progress") != null && game.Text("progress").StartsWith("Check complete!"), 40f);
+				Assert.Equal("Check complete! boss_chip  5/5", game.Text("progress"));
+			}
+		}
+
+		[Fact]
+		public void Job39SoundIsLoadedThenPlayedIntoTheTestingList()
+		{
+			using (Game game = new Game())
+			{
+				Transform scene = EngineLoop.activeScene.transform;
+				SoundListItem row = scene.Find("SoundListItem").gameObject.GetComponent<SoundListItem>();
+				ScrollRect playing = scene.Find("TestPlayingSoundScrollView").gameObject.GetComponent<ScrollRect>();
+				row.Initialize(SoundManager.Instance.sePlayer, "se_decide", playing);
+				game.Frames(0.1f);
+				Button play = row.GetComponentsInChildren<Button>(true).First(b => b.name == "_playButton");
+				Assert.False(play.interactable);
+				row.OnClickLoad();
+				game.RunUntil(() => play.interactable);
+				row.OnClickPlay();
+				game.Frames(0.1f);
+				Assert.Single(playing.content.GetComponentsInChildren<TestPlayingSoundListItem>());
 			}
 		}
 
