@@ -1,12 +1,12 @@
 using System.Linq;
 using Jalriren.Core;
-using Jalriren.SceneController;
-using UnityEngine;
 using Jalriren.LocalDebug;
+using Jalriren.SceneController;
 using Jalriren.UI;
 using Jalriren.VO;
 using Scenes.FriendMenu.FriendList;
 using Scenes.School.Quest;
+using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
@@ -51,7 +51,7 @@ namespace Jalriren.Tests
 				game.Click("OnClickFriendListButton");
 				Open(game, "FriendList");
 				Assert.Equal("2/" + App.core.playerVO.friend_max_num, game.Text("_friendCountText"));
-				EngineLoop.activeScene.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name.StartsWith("Friend_")).onClick.Invoke();
+				EngineLoop.activeScene.GetComponentsInChildren<Button>().First(b => b.name.StartsWith("Friend_")).onClick.Invoke();
 				FriendDetail detail = game.WaitForWindow<FriendDetail>();
 				string name = detail.userName.text;
 				detail.deleteButton.onClick.Invoke();
@@ -61,12 +61,12 @@ namespace Jalriren.Tests
 				Assert.Equal("フレンドを解除しました", Confirm(game));
 				Assert.Equal("1/" + App.core.playerVO.friend_max_num, game.Text("_friendCountText"));
 
-				EngineLoop.activeScene.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name.StartsWith("Friend_")).onClick.Invoke();
+				EngineLoop.activeScene.GetComponentsInChildren<Button>().First(b => b.name.StartsWith("Friend_")).onClick.Invoke();
 				detail = game.WaitForWindow<FriendDetail>();
 				name = detail.userName.text;
 				detail.sendButton.onClick.Invoke();
 				Open(game, "InBoxMailSend");
-				Assert.Equal(name, Field(game, "inputToField").text);
+				Assert.Equal(name, Named<InputField>(game, "inputToField").text);
 			}
 		}
 
@@ -112,10 +112,10 @@ namespace Jalriren.Tests
 				Open(game, "InBoxMailDetail");
 				game.Click("OnClickReplyButton");
 				Open(game, "InBoxMailSend");
-				Assert.Equal("ゆうき", Field(game, "inputToField").text);
-				Assert.Equal("Re: こんにちは", Field(game, "inputSubjectField").text);
+				Assert.Equal("ゆうき", Named<InputField>(game, "inputToField").text);
+				Assert.Equal("Re: こんにちは", Named<InputField>(game, "inputSubjectField").text);
 				game.Type("inputBodyField", "また遊ぼう");
-				EngineLoop.activeScene.GetComponentInChildren<UnityEngine.UI.Toggle>().isOn = true;
+				EngineLoop.activeScene.GetComponentInChildren<Toggle>().isOn = true;
 				game.Click("OnClickSendButton");
 				Assert.Equal("送信しました", Confirm(game));
 				Open(game, "InBoxMailMenu");
@@ -190,16 +190,6 @@ namespace Jalriren.Tests
 			}
 		}
 
-		private static T Named<T>(Game game, string name) where T : Component
-		{
-			return EngineLoop.activeScene.GetComponentsInChildren<T>(true).First(c => c.name == name);
-		}
-
-		private static UnityEngine.UI.InputField Field(Game game, string name)
-		{
-			return EngineLoop.activeScene.GetComponentsInChildren<UnityEngine.UI.InputField>().First(f => f.name == name);
-		}
-
 		[Fact]
 		public void Job32QuestRewardIsReceivedThenItsExpIsShown()
 		{
@@ -208,16 +198,8 @@ namespace Jalriren.Tests
 				int money = App.core.playerVO.money;
 				game.Click("OnClickQuestButton");
 				Open(game, "Quest");
-				QuestListItem row = EngineLoop.activeScene.transform.Find("QuestListItem").gameObject.GetComponent<QuestListItem>();
 				QuestVO quest = new QuestVO { id = 401, npc_code = 101, quest_type = 1, status = 2, title = "鉄鉱石の納品", reward_money = 500, reward_exp = 100, wday_type = -1 };
-				Transform scene = EngineLoop.activeScene.transform;
-				row.UpdateContent(new QuestsListItemVO
-				{
-					questVO = quest, leftSecFromAPICalled = new UniRx.ReactiveProperty<float>(0f),
-					itemIconTextures = scene.Find("ItemIconTextures").gameObject.GetComponent<ItemIconTextures>(),
-					equipmentIconTextures = scene.Find("EquipmentIconTextures").gameObject.GetComponent<EquipmentIconTextures>(),
-					soulIconTextures = scene.Find("SoulIconTextures").gameObject.GetComponent<SoulIconTextures>(),
-				});
+				QuestListItem row = QuestRow(quest);
 				Button receive = row.GetComponentsInChildren<Button>(true).First(b => b.name == "_receiveButton");
 				receive.onClick.Invoke();
 				Assert.False(receive.interactable);
@@ -226,6 +208,24 @@ namespace Jalriren.Tests
 				Open(game, "QuestResultExp");
 				game.Click("OnClickCloseButton");
 				Open(game, "Quest");
+			}
+		}
+
+		[Fact]
+		public void QuestInCooldownCannotBeTappedAndAnUnachievedOneIsRefused()
+		{
+			using (Game game = MainMenu())
+			{
+				int money = App.core.playerVO.money;
+				game.Click("OnClickQuestButton");
+				Open(game, "Quest");
+				QuestListItem row = QuestRow(new QuestVO { id = 402, npc_code = 101, quest_type = 2, status = 2, title = "妖怪退治", until_next_accept_sec = 90, wday_type = -1 });
+				game.Frames(0.1f);
+				Assert.False(row.GetComponentsInChildren<Button>(true).First(b => b.name == "_button").interactable);
+				Assert.Equal("01:30", row.GetComponentsInChildren<Text>(true).First(t => t.name == "_nextAcceptTimeText").text);
+				row.GetComponentsInChildren<Button>(true).First(b => b.name == "_receiveButton").onClick.Invoke();
+				Assert.Equal("このクエストはまだ達成していません", Confirm(game));
+				Assert.Equal(money, App.core.playerVO.money);
 			}
 		}
 
@@ -329,6 +329,26 @@ namespace Jalriren.Tests
 			}
 		}
 
+		private static T Named<T>(Game game, string name) where T : Component
+		{
+			return EngineLoop.activeScene.GetComponentsInChildren<T>(true).First(c => c.name == name);
+		}
+
+		/// <summary>A quest row of the Quest screen (its list is not in the code) showing QUEST.</summary>
+		private static QuestListItem QuestRow(QuestVO quest)
+		{
+			Transform scene = EngineLoop.activeScene.transform;
+			QuestListItem row = scene.Find("QuestListItem").gameObject.GetComponent<QuestListItem>();
+			row.UpdateContent(new QuestsListItemVO
+			{
+				questVO = quest, leftSecFromAPICalled = new UniRx.ReactiveProperty<float>(0f),
+				itemIconTextures = scene.Find("ItemIconTextures").gameObject.GetComponent<ItemIconTextures>(),
+				equipmentIconTextures = scene.Find("EquipmentIconTextures").gameObject.GetComponent<EquipmentIconTextures>(),
+				soulIconTextures = scene.Find("SoulIconTextures").gameObject.GetComponent<SoulIconTextures>(),
+			});
+			return row;
+		}
+
 		/// <summary>Runs until the scene NAME is shown and the scene loader has nothing more to do.</summary>
 		private static void Open(Game game, string name)
 		{
@@ -357,7 +377,7 @@ namespace Jalriren.Tests
 		private static string[] Rows(Game game, string name)
 		{
 			Transform content = EngineLoop.activeScene.GetComponentsInChildren<Transform>().First(t => t.name == "Content");
-			return content.Cast<Transform>().Select(row => row.GetComponentsInChildren<UnityEngine.UI.Text>().First(t => name == null || t.name == name).text).ToArray();
+			return content.Cast<Transform>().Select(row => row.GetComponentsInChildren<Text>().First(t => name == null || t.name == name).text).ToArray();
 		}
 
 		/// <summary>Taps row INDEX of the scene's scroll list.</summary>
@@ -366,9 +386,10 @@ namespace Jalriren.Tests
 			Transform content = EngineLoop.activeScene.GetComponentsInChildren<Transform>().First(t => t.name == "Content");
 			Transform row = content.GetChild(index);
 			Transform button = row.GetComponentsInChildren<Transform>().FirstOrDefault(t => t.name == "_button") ?? row;
-			button.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+			button.GetComponent<Button>().onClick.Invoke();
 		}
 
+		/// <summary>Player 1 logged in by stored uuid, on the main menu.</summary>
 		private static Game MainMenu()
 		{
 			Game game = new Game("uuid-0001");
@@ -376,17 +397,6 @@ namespace Jalriren.Tests
 			game.RunUntil(() => game.Scene == "MainMenu", 40f);
 			game.Frames(0.5f);
 			return game;
-		}
-
-		private static string Dump(Transform t, string indent)
-		{
-			UnityEngine.UI.Text text = t.GetComponent<UnityEngine.UI.Text>();
-			string s = indent + t.name + (t.gameObject.activeSelf ? "" : " (off)") + (text != null ? " = " + text.text : "") + "\n";
-			foreach (Transform c in t)
-			{
-				s += Dump(c, indent + "  ");
-			}
-			return s;
 		}
 	}
 }
