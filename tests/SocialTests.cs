@@ -152,7 +152,7 @@ namespace Jalriren.Tests
 		}
 
 		[Fact]
-		public void MailRefusesABlankBodyOrNoRecipientAndDeleteAllKeepsLockedLetters()
+		public void MailRefusesABlankBodyOrNoRecipientAndDeleteAllSparesLockedLetters()
 		{
 			using (Game game = MainMenu())
 			{
@@ -187,6 +187,18 @@ namespace Jalriren.Tests
 				game.Click("YesButton");
 				game.RunUntil(() => Rows(game, "subject").Length == 1);
 				Assert.Equal("ログインボーナス", Rows(game, "subject")[0]);
+
+				Row(game, 0);
+				Open(game, "InBoxMailDetail");
+				game.Click("OnClickReceiveButton");
+				Confirm(game);
+				game.Click("OnClickReturn");
+				Open(game, "InBoxMailMenu");
+				game.Click("OnClickDeleteAllInboxButton");
+				game.WaitForWindow<YesNoWindow>();
+				game.Click("YesButton");
+				Assert.Equal("書簡は届いていません。", Confirm(game));
+				Open(game, "MainMenu");
 			}
 		}
 
