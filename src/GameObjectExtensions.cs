@@ -8,9 +8,10 @@ public static class GameObjectExtensions
 {
     /// <summary>
     /// The descendant of <paramref name="self"/> named <paramref name="name"/>, searched level by level
-    /// (children, then grandchildren...); inactive objects and what lies under them too unless
-    /// <paramref name="includeInactive"/> is false (callers find a hidden button to show it again). When no descendant of that name exists at all, the levels are
-    /// asked again with transform.Find, so that content a scene or prefab file would hold answers.
+    /// (children, then grandchildren...); inactive objects and what lies under them too, unless
+    /// <paramref name="includeInactive"/> is false (callers find a hidden button to show it again).
+    /// When no descendant of that name exists at all, the levels are asked again with transform.Find,
+    /// so that content a scene or prefab file would hold answers.
     /// Null when nothing is found.
     /// </summary>
     public static GameObject FindDeep(this GameObject self, string name, bool includeInactive = true)
