@@ -8,19 +8,19 @@ public static class GameObjectExtensions
 {
     /// <summary>
     /// The descendant of <paramref name="self"/> named <paramref name="name"/>, searched level by level
-    /// (children, then grandchildren...); what lies under inactive objects only with <paramref name="includeInactive"/>.
-    /// An inactive object of that name answers when no active one does (the screens hide and find again the same
-    /// object, as transform.Find finds inactive children). When no descendant of that name exists at all, the levels are
-    /// asked again with transform.Find, so that content a scene or prefab file would hold answers.
+    /// (children, then grandchildren...); inactive objects and what lies under them too, unless
+    /// <paramref name="includeInactive"/> is false (callers find a hidden button to show it again).
+    /// When no descendant of that name exists at all, the levels are asked again with transform.Find,
+    /// so that content a scene or prefab file would hold answers.
     /// Null when nothing is found.
     /// </summary>
-    public static GameObject FindDeep(this GameObject self, string name, bool includeInactive = false)
+    public static GameObject FindDeep(this GameObject self, string name, bool includeInactive = true)
     {
         if (self == null)
         {
             return null;
         }
-        GameObject inactiveMatch = null;
+        bool existsInactive = false;
         List<Transform> level = new List<Transform> { self.transform };
         while (level.Count > 0)
         {
@@ -41,10 +41,7 @@ public static class GameObjectExtensions
                         {
                             return child.gameObject;
                         }
-                        if (inactiveMatch == null)
-                        {
-                            inactiveMatch = child.gameObject;
-                        }
+                        existsInactive = true;
                     }
                     if (active || includeInactive)
                     {
@@ -54,9 +51,9 @@ public static class GameObjectExtensions
             }
             level = next;
         }
-        if (inactiveMatch != null)
+        if (existsInactive)
         {
-            return inactiveMatch;
+            return null;
         }
         level = new List<Transform> { self.transform };
         while (level.Count > 0)
@@ -86,7 +83,7 @@ public static class GameObjectExtensions
     /// <summary>
     /// FindDeep, then the found object's component T (null when either is missing).
     /// </summary>
-    public static T FindDeep<T>(this GameObject self, string name, bool includeInactive = false) where T : Component
+    public static T FindDeep<T>(this GameObject self, string name, bool includeInactive = true) where T : Component
     {
         GameObject found = FindDeep(self, name, includeInactive);
         return found == null ? null : found.GetComponent<T>();
@@ -95,7 +92,7 @@ public static class GameObjectExtensions
     /// <summary>
     /// FindDeep from the component's GameObject.
     /// </summary>
-    public static GameObject FindDeep(this Component self, string name, bool includeInactive = false)
+    public static GameObject FindDeep(this Component self, string name, bool includeInactive = true)
     {
         return self == null ? null : FindDeep(self.gameObject, name, includeInactive);
     }
