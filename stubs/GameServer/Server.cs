@@ -27,6 +27,7 @@ namespace GameServer
 		{
 			string path = worldPath ?? Path.Combine(AppContext.BaseDirectory, "data", "world.json");
 			_api = new Api(JsonNode.Parse(File.ReadAllText(path)).AsObject());
+			Jalriren.Battle.Solo.RaidBattleHost.Clear();
 		}
 
 		/// <summary>"http://127.0.0.1:&lt;port&gt;" once started.</summary>

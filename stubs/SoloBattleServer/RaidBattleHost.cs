@@ -68,6 +68,15 @@ namespace Jalriren.Battle.Solo
 			}
 		}
 
+		/// <summary>Forgets every battle: a new world's battle ids start again.</summary>
+		public static void Clear()
+		{
+			lock (_battles)
+			{
+				_battles.Clear();
+			}
+		}
+
 		/// <summary>The battle's result: 1 won, 2 lost, 0 while it runs or when there is none.</summary>
 		public static int Result(int battleId)
 		{
