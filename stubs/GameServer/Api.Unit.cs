@@ -17,7 +17,7 @@ namespace GameServer
 	/// - travel: gameInfoVO.travel_sec of waiting; the reward is 100 x job_level money, 20 x job_level exp and one
 	///   "$travel_reward_item";
 	/// - summon: gold draws cycle through the gold gachaVOs' units, friend draws through "$friendGachaItems", in order,
-	///   counted per player;
+	///   counted per player; each received unit's story (unitStories) is the world's first story;
 	/// - merit bonus: a step costs (current + 1) x 10 merit exp and adds 10 HP, 5 MP or 1 to the attribute.
 	/// </summary>
 	internal partial class Api
@@ -651,7 +651,7 @@ namespace GameServer
 			return new JsonObject
 			{
 				["id"] = NewId(), ["kind"] = kind, ["result_type"] = resultType, ["gachaResultItemVOList"] = items, ["receiveUnitVOList"] = units,
-				["receive_item_count"] = items.Count, ["unitStories"] = new JsonObject(), ["is_summon_new"] = units.Any(u => B(u, "is_summon_new")) ? 1 : 0,
+				["receive_item_count"] = items.Count, ["unitStories"] = new JsonObject(units.Select(u => KeyValuePair.Create(I(u, "id").ToString(), C(Arr(_w, "stories")[0])))), ["is_summon_new"] = units.Any(u => B(u, "is_summon_new")) ? 1 : 0,
 			};
 		}
 

@@ -1,0 +1,66 @@
+using System.Linq;
+using Jalriren.Core;
+using Jalriren.SceneController;
+using Jalriren.UI;
+using UnityEngine;
+using Xunit;
+
+namespace Jalriren.Tests
+{
+	/// <summary>
+	/// Jobs 17-21: gold, select and item summons; using and selling items.
+	/// </summary>
+	public class SummonTests
+	{
+		[Fact]
+		public void GoldChainSummonShowsTenIconsAndASingleUsesTheTicket()
+		{
+			using (Game game = new Game("uuid-0001"))
+			{
+				ToSummonIntroduction(game);
+				game.Click("OnClickChainGoldSummonButton");
+				game.WaitForWindow<ConfirmSummonWindow>();
+				Assert.Equal("神力が不足しています", game.Text("_explainText"));
+				Assert.Equal("2250", game.Text("_usePowerNum"));
+				Assert.False(game.TopWindow.GetComponentInChildren<ColorOutlinedTextButton>().interactable);
+				game.Click("OnClickCloseButton");
+				game.RunUntil(() => game.TopWindow == null);
+
+				game.server.Pay(1, 2000);
+				ToSummonIntroduction(game);
+				game.Click("OnClickChainGoldSummonButton");
+				game.WaitForWindow<ConfirmSummonWindow>();
+				game.Click("OnClickSummonButton");
+				game.RunUntil(() => game.Scene == "ChainSummon", 30f);
+				game.Frames(2f);
+				game.Click("onClickSkipButton");
+				game.RunUntil(() => game.Scene == "SummonResult", 20f);
+				game.Frames(2f);
+				Assert.Equal(10, EngineLoop.activeScene.GetComponentsInChildren<UnitFaceIcon>().Length);
+
+				game.Click("OnClickCloseButton");
+				game.RunUntil(() => game.Scene == "SummonIntroduction" && App.core.playerVO.point == 250, 20f);
+				game.Frames(2f);
+				Assert.Equal("1 / 1 枚", game.Text("SingleTicket/Text"));
+				game.Click("OnClickGoldSummonButton");
+				game.WaitForWindow<ConfirmSummonWindow>();
+				Assert.Equal("金の型紙を使用して召喚しますか？", game.Text("_explainText"));
+				game.Click("OnClickSummonButton");
+				game.RunUntil(() => game.Scene == "Summon", 30f);
+				Assert.Equal(250, App.core.playerVO.point);
+			}
+		}
+
+		/// <summary>Opens the summon screen the way the footer's summon button would (logging in to the main menu first).</summary>
+		private static void ToSummonIntroduction(Game game)
+		{
+			if (game.Scene == "TapStart")
+			{
+				game.Click("OnClick");
+				game.RunUntil(() => game.Scene == "MainMenu", 40f);
+			}
+			SummonIntroductionSceneController.Load();
+			game.RunUntil(() => game.Scene == "SummonIntroduction", 20f);
+		}
+	}
+}
