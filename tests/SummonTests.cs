@@ -31,16 +31,14 @@ namespace Jalriren.Tests
 				game.Click("OnClickChainGoldSummonButton");
 				game.WaitForWindow<ConfirmSummonWindow>();
 				game.Click("OnClickSummonButton");
-				game.RunUntil(() => game.Scene == "ChainSummon", 30f);
-				game.Frames(2f);
+				Entered(game, "ChainSummon");
 				game.Click("onClickSkipButton");
-				game.RunUntil(() => game.Scene == "SummonResult", 20f);
-				game.Frames(2f);
+				Entered(game, "SummonResult");
 				Assert.Equal(10, EngineLoop.activeScene.GetComponentsInChildren<UnitFaceIcon>().Length);
 
 				game.Click("OnClickCloseButton");
-				game.RunUntil(() => game.Scene == "SummonIntroduction" && App.core.playerVO.point == 250, 20f);
-				game.Frames(2f);
+				Entered(game, "SummonIntroduction");
+				Assert.Equal(250, App.core.playerVO.point);
 				Assert.Equal("1 / 1 枚", game.Text("SingleTicket/Text"));
 				game.Click("OnClickGoldSummonButton");
 				game.WaitForWindow<ConfirmSummonWindow>();
@@ -60,7 +58,18 @@ namespace Jalriren.Tests
 				game.RunUntil(() => game.Scene == "MainMenu", 40f);
 			}
 			SummonIntroductionSceneController.Load();
-			game.RunUntil(() => game.Scene == "SummonIntroduction", 20f);
+			Entered(game, "SummonIntroduction");
+		}
+
+		/// <summary>Runs until the scene NAME is shown with its assets loaded (a tap can't come sooner).</summary>
+		private static void Entered(Game game, string name)
+		{
+			game.RunUntil(() =>
+			{
+				SceneControllerBase scene = SceneLoader.Instance.currentScene;
+				return game.Scene == name && scene != null && scene.sceneName == name && scene.loadAssetBundleNameList.All(scene.assetBundleNameToAssetMap.ContainsKey);
+			}, 30f);
+			game.Frames(1f);
 		}
 	}
 }
