@@ -1,6 +1,7 @@
 using System.Linq;
 using Jalriren.Core;
 using Jalriren.SceneController;
+using Jalriren.Proxy;
 using Jalriren.UI;
 using UnityEngine;
 using Xunit;
@@ -46,6 +47,33 @@ namespace Jalriren.Tests
 				game.Click("OnClickSummonButton");
 				game.RunUntil(() => game.Scene == "Summon", 30f);
 				Assert.Equal(250, App.core.playerVO.point);
+			}
+		}
+
+		[Fact]
+		public void SelectSummonPaysTheOwnKindSoulsAndTheTemplate()
+		{
+			using (Game game = new Game("uuid-0001"))
+			{
+				ToSummonIntroduction(game);
+				game.Click("OnClickSelectSummonButton");
+				Entered(game, "SelectList");
+				Scenes.SummonMenu.Select.SelectSummonListItem row = EngineLoop.activeScene.GetComponentInChildren<Scenes.SummonMenu.Select.SelectSummonListItem>();
+				Assert.Equal("舞の扇士", row.unitNameText.text);
+				Assert.Equal("2/1", row.itemCountText.text);
+				Assert.Equal("1", row.summonNumText.text);
+				row.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+				game.WaitForWindow<SelectSummonWindow>();
+				Assert.Equal("5", game.Text("_soulInfoGO/HaveNum"));
+				Assert.Equal("3", game.Text("_almightySoulInfoGO/HaveNum"));
+				int units = App.core.unitVOs.Count;
+				game.Click("_useSoulButtonGO");
+				// The summon animation indexes its prefab arrays, which the engine leaves empty: it stops here.
+				Entered(game, "SelectSummon");
+				Assert.Equal(units + 1, App.core.unitVOs.Count);
+				Assert.Equal(0, InventoryProxy.GetItemNumFromSoul(905));
+				Assert.Equal(3, InventoryProxy.GetItemNumFromSoul(907));
+				Assert.Equal(1, App.core.bagVO.itemVOs.Concat(App.core.importantItemVOs).Where(i => i.code == 1601).Sum(i => i.num));
 			}
 		}
 
