@@ -77,6 +77,45 @@ namespace Jalriren.Tests
 			}
 		}
 
+		[Fact]
+		public void ItemSummonFreeOnceThenAChainOfFriendPoints()
+		{
+			using (Game game = new Game("uuid-0001"))
+			{
+				ToSummonIntroduction(game);
+				game.Click("OnClickItemSummonButton");
+				game.WaitForWindow<ItemSummonWindow>();
+				Assert.True(game.TopWindow.transform.Find("_freeAreaGO").gameObject.activeSelf);
+				game.Click("OnClickFreeSummonButton");
+				Entered(game, "ItemSummon");
+				game.Click("OnClick");
+				game.Click("OnClickSkipButton");
+				Entered(game, "ItemSummonResult");
+				game.Frames(3f);
+				Assert.Equal(1, EngineLoop.activeScene.GetComponentsInChildren<Scenes.SummonMenu.Item.SummonItemIcon>().Length);
+				game.Click("OnClickCloseButton");
+				Entered(game, "SummonIntroduction");
+				game.Click("OnClickItemSummonButton");
+				game.WaitForWindow<ItemSummonWindow>();
+				Assert.Equal("485 P", game.Text("_havePointText"));
+				Assert.Equal("2回召喚する出来ます", game.Text("_execNumText"));
+				Assert.Equal("2回", game.Text("_chainSummonButtonGo/Text"));
+				game.Click("_chainSummonButtonGo");
+				Entered(game, "ChainItemSummon");
+				game.Click("OnClickSkipButton");
+				Entered(game, "ItemSummonResult");
+				game.Frames(3f);
+				Assert.Equal(2, EngineLoop.activeScene.GetComponentsInChildren<Scenes.SummonMenu.Item.SummonItemIcon>().Length);
+				game.Click("OnClickCloseButton");
+				Entered(game, "SummonIntroduction");
+				game.Click("OnClickItemSummonButton");
+				game.WaitForWindow<ItemSummonWindow>();
+				Assert.Equal("85 P", game.Text("_havePointText"));
+				Assert.Equal("※フレンドPが足りません", game.Text("_execNumText"));
+				Assert.False(game.TopWindow.GetComponentsInChildren<ColorOutlinedTextButton>().Any(b => b.interactable));
+			}
+		}
+
 		/// <summary>Opens the summon screen the way the footer's summon button would (logging in to the main menu first).</summary>
 		private static void ToSummonIntroduction(Game game)
 		{

@@ -5,7 +5,8 @@ namespace Jalriren.Core
 {
     /// <summary>
     /// Receives the animation events of the clip on this object and passes their name to callback.
-    /// Clips that carry no event (the engine stand-in's) count their end as the event "end".
+    /// Clips that carry no event (the engine stand-in's) count their end as the event "end", once a state was played:
+    /// the default state is the idle loop that waits (e.g. for the tap that starts a summon effect).
     /// </summary>
     public class EventRegister : MonoBehaviour
     {
@@ -41,7 +42,12 @@ namespace Jalriren.Core
             {
                 return;
             }
-            float time = _animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
+            AnimatorStateInfo info = _animator.GetCurrentAnimatorStateInfo(0);
+            if (info.IsName(string.Empty))
+            {
+                return;
+            }
+            float time = info.normalizedTime;
             if (time < _lastTime)
             {
                 // 再生し直し
