@@ -116,6 +116,52 @@ namespace Jalriren.Tests
 			}
 		}
 
+		[Fact]
+		public void UseItemOnAUnit()
+		{
+			using (Game game = new Game("uuid-0001"))
+			{
+				ToItemMenu(game);
+				game.Click("OnClickUseItemButton");
+				Entered(game, "UseItemList");
+				Tap(Row<Scenes.ItemMenu.ItemsList.ItemsListItem>("経験の書"));
+				Entered(game, "UseItemTargetSelect");
+				Tap(EngineLoop.activeScene.GetComponentInChildren<Scenes.ItemMenu.UseTargetUnitsList.UseTargetUnitsListItem>());
+				Entered(game, "UseItemToUnitConfirm");
+				game.Click("OnClickPlusButton");
+				game.Click("OnClickUseButton");
+				game.WaitForWindow<YesNoWindow>();
+				Assert.Equal("経験の書を2個使用しますか？", game.Text("MessageText"));
+				game.Click("YesButton");
+				game.WaitForWindow<UseItemToUnitResultWindow>();
+				Assert.Equal("経験値が600増加しました。", game.Text("_descriptionText"));
+				Assert.Equal("7210", game.Text("_totalParameterValue"));
+				game.Click("OnClickCloseButton");
+				Entered(game, "UseItemList");
+				Assert.Equal("x3", Row<Scenes.ItemMenu.ItemsList.ItemsListItem>("経験の書").transform.Find("_itemNum").GetComponent<UnityEngine.UI.Text>().text);
+			}
+		}
+
+		/// <summary>The list row of type T that shows the item NAME.</summary>
+		private static T Row<T>(string name) where T : Component
+		{
+			return EngineLoop.activeScene.GetComponentsInChildren<T>().First(r => r.transform.Find("_itemName").GetComponent<UnityEngine.UI.Text>().text == name);
+		}
+
+		private static void Tap(Component row)
+		{
+			row.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+		}
+
+		/// <summary>Logs in and opens the item menu the way the footer's item button would.</summary>
+		private static void ToItemMenu(Game game)
+		{
+			game.Click("OnClick");
+			game.RunUntil(() => game.Scene == "MainMenu", 40f);
+			SceneLoader.Instance.LoadSceneAsync("ItemMenu");
+			Entered(game, "ItemMenu");
+		}
+
 		/// <summary>Opens the summon screen the way the footer's summon button would (logging in to the main menu first).</summary>
 		private static void ToSummonIntroduction(Game game)
 		{
