@@ -142,6 +142,43 @@ namespace Jalriren.Tests
 			}
 		}
 
+		[Fact]
+		public void SellItemsWithinTheHeldCount()
+		{
+			using (Game game = new Game("uuid-0001"))
+			{
+				ToItemMenu(game);
+				game.Click("OnClickSellItemButton");
+				Entered(game, "SellItemList");
+				int money = App.core.playerVO.money;
+				Tap(Row<Scenes.ItemMenu.ItemsList.ItemsListItem>("力の薬"));
+				Entered(game, "SellItemConfirm");
+				Assert.False(Button(game, "_minusButton").interactable);
+				game.Click("OnClickPlusButton");
+				Assert.False(Button(game, "_plusButton").interactable);
+				Assert.True(Button(game, "_minusButton").interactable);
+				Assert.Equal("2", game.Text("_haveItemNumText"));
+				Assert.Equal("2", game.Text("_currentSelectedNumText"));
+				Assert.Equal("20", game.Text("_totalSellPriceText"));
+				game.Click("OnClickSellButton");
+				game.WaitForWindow<YesNoWindow>();
+				Assert.Equal("アイテムを売却します\nよろしいですか？", game.Text("MessageText"));
+				game.Click("YesButton");
+				game.WaitForWindow<SellItemCompleteWindow>();
+				Assert.Equal("下記アイテムを2個売却しました。", game.Text("DescriptionText"));
+				Assert.Equal("20", game.Text("TotalSellPriceValue"));
+				Assert.Equal(money + 20, App.core.playerVO.money);
+				game.Click("OnClickCloseButton");
+				Entered(game, "SellItemList");
+				Assert.DoesNotContain(EngineLoop.activeScene.GetComponentsInChildren<Scenes.ItemMenu.ItemsList.ItemsListItem>(), r => r.transform.Find("_itemName").GetComponent<UnityEngine.UI.Text>().text == "力の薬");
+			}
+		}
+
+		private static ColorOutlinedTextButton Button(Game game, string name)
+		{
+			return EngineLoop.activeScene.GetComponentsInChildren<ColorOutlinedTextButton>().First(b => b.name == name);
+		}
+
 		/// <summary>The list row of type T that shows the item NAME.</summary>
 		private static T Row<T>(string name) where T : Component
 		{
