@@ -35,7 +35,14 @@ namespace Jalriren.Tests
 				Entered(game, "ChainSummon");
 				game.Click("onClickSkipButton");
 				Entered(game, "SummonResult");
-				Assert.Equal(10, EngineLoop.activeScene.GetComponentsInChildren<UnitFaceIcon>().Length);
+				UnitFaceIcon[] icons = EngineLoop.activeScene.GetComponentsInChildren<UnitFaceIcon>();
+				Assert.Equal(10, icons.Length);
+				icons[0].GetComponentInChildren<UnityEngine.UI.Button>().onClick.Invoke();
+				GameObject story = StoryManager.Instance.transform.Find("StoryPanel").gameObject;
+				game.RunUntil(() => story.activeSelf);
+				story.transform.Find("StorySkipButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+				game.Frames(1f);
+				Assert.False(story.activeSelf);
 
 				game.Click("OnClickCloseButton");
 				Entered(game, "SummonIntroduction");

@@ -72,13 +72,16 @@ namespace Jalriren.SceneController
 		}
 
 		/// <summary>
-		/// A handler is added for every drawn unit, so one click plays the story of each unit that
-		/// has one, not just the clicked icon's.
+		/// A click plays the story of the clicked icon's unit.
 		/// </summary>
 		virtual protected void SetOnClickUnitEvent(UnitFaceIcon unitFaceIcon)
 		{
 			foreach(UnitVO unitVO in _unitVOs)
 			{
+				if(unitVO != unitFaceIcon.unitVO)
+				{
+					continue;
+				}
 				unitFaceIcon.onClick += () =>
 				{
 					// Indexing throws when a unit id has no story entry; only a null entry is
