@@ -124,7 +124,7 @@ namespace Jalriren.Tests
 		}
 
 		[Fact]
-		public void UseItemOnAUnit()
+		public void UseItemsOnAUnitAndOnThePlayer()
 		{
 			using (Game game = new Game("uuid-0001"))
 			{
@@ -146,6 +146,18 @@ namespace Jalriren.Tests
 				game.Click("OnClickCloseButton");
 				Entered(game, "UseItemList");
 				Assert.Equal("x3", Row<Scenes.ItemMenu.ItemsList.ItemsListItem>("経験の書").transform.Find("_itemNum").GetComponent<UnityEngine.UI.Text>().text);
+
+				Tap(Row<Scenes.ItemMenu.ItemsList.ItemsListItem>("経験の札"));
+				Entered(game, "UseItemToPlayerConfirm");
+				game.Click("OnClickUseButton");
+				game.WaitForWindow<YesNoWindow>();
+				Assert.Equal("経験の札を使用しますか？", game.Text("MessageText"));
+				game.Click("YesButton");
+				game.WaitForWindow<ConfirmWindow>();
+				Assert.Equal("経験の札を使用しました", game.Text("MessageText"));
+				game.Click("CloseButton");
+				Entered(game, "UseItemList");
+				Assert.DoesNotContain(EngineLoop.activeScene.GetComponentsInChildren<Scenes.ItemMenu.ItemsList.ItemsListItem>(), r => r.transform.Find("_itemName").GetComponent<UnityEngine.UI.Text>().text == "経験の札");
 			}
 		}
 
