@@ -162,6 +162,33 @@ namespace Jalriren.Tests
 		}
 
 		[Fact]
+		public void MeritItemsTargetOnlyTheHeroAndTheCountStaysWithinTheHeldItems()
+		{
+			using (Game game = new Game("uuid-0001"))
+			{
+				ToItemMenu(game);
+				game.Click("OnClickUseItemButton");
+				Entered(game, "UseItemList");
+				Tap(Row<Scenes.ItemMenu.ItemsList.ItemsListItem>("心技体の書"));
+				Entered(game, "UseItemTargetSelect");
+				Scenes.ItemMenu.UseTargetUnitsList.UseTargetUnitsListItem[] targets = EngineLoop.activeScene.GetComponentsInChildren<Scenes.ItemMenu.UseTargetUnitsList.UseTargetUnitsListItem>();
+				Assert.Single(targets);
+				Assert.Equal(8, App.core.unitVOs.Count);
+				SceneLoader.Instance.LoadSceneAsync("UseItemList");
+				Entered(game, "UseItemList");
+				Tap(Row<Scenes.ItemMenu.ItemsList.ItemsListItem>("力の薬"));
+				Entered(game, "UseItemTargetSelect");
+				Tap(EngineLoop.activeScene.GetComponentsInChildren<Scenes.ItemMenu.UseTargetUnitsList.UseTargetUnitsListItem>().Last());
+				Entered(game, "UseItemToUnitConfirm");
+				Assert.False(Button(game, "_minusButton").interactable);
+				Assert.True(Button(game, "_plusButton").interactable);
+				game.Click("OnClickPlusButton");
+				Assert.False(Button(game, "_plusButton").interactable);
+				Assert.True(Button(game, "_minusButton").interactable);
+			}
+		}
+
+		[Fact]
 		public void SellItemsWithinTheHeldCount()
 		{
 			using (Game game = new Game("uuid-0001"))
