@@ -111,8 +111,16 @@ namespace Jalriren.Tests
 				Entered(game, "ChainItemSummon");
 				game.Click("OnClickSkipButton");
 				Entered(game, "ItemSummonResult");
+				Scenes.SummonMenu.Item.SummonItemIcon[] icons = EngineLoop.activeScene.GetComponentsInChildren<Scenes.SummonMenu.Item.SummonItemIcon>();
+				Assert.Equal(2, icons.Length);
+				Transform detail = EngineLoop.activeScene.transform.Find("_itemDetailWindowGO");
+				icons[0].GetComponentInChildren<UnityEngine.UI.Button>().onClick.Invoke();
+				game.Frames(0.2f);
+				Assert.Equal(Vector3.zero, detail.localScale);
 				game.Frames(3f);
-				Assert.Equal(2, EngineLoop.activeScene.GetComponentsInChildren<Scenes.SummonMenu.Item.SummonItemIcon>().Length);
+				icons[0].GetComponentInChildren<UnityEngine.UI.Button>().onClick.Invoke();
+				game.Frames(1.5f);
+				Assert.Equal(Vector3.one, detail.localScale);
 				game.Click("OnClickCloseButton");
 				Entered(game, "SummonIntroduction");
 				game.Click("OnClickItemSummonButton");
