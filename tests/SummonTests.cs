@@ -37,6 +37,7 @@ namespace Jalriren.Tests
 				Entered(game, "SummonResult");
 				UnitFaceIcon[] icons = EngineLoop.activeScene.GetComponentsInChildren<UnitFaceIcon>();
 				Assert.Equal(10, icons.Length);
+				// One tap plays the tapped unit's story only: one skip ends it.
 				icons[0].GetComponentInChildren<UnityEngine.UI.Button>().onClick.Invoke();
 				GameObject story = StoryManager.Instance.transform.Find("StoryPanel").gameObject;
 				game.RunUntil(() => story.activeSelf);
@@ -52,6 +53,7 @@ namespace Jalriren.Tests
 				game.WaitForWindow<ConfirmSummonWindow>();
 				Assert.Equal("金の型紙を使用して召喚しますか？", game.Text("_explainText"));
 				game.Click("OnClickSummonButton");
+				// The single summon animation indexes its prefab arrays, which the engine leaves empty: it stops here.
 				game.RunUntil(() => game.Scene == "Summon", 30f);
 				Assert.Equal(250, App.core.playerVO.point);
 			}
