@@ -42,7 +42,8 @@ namespace Jalriren.Tests
 				GameObject story = StoryManager.Instance.transform.Find("StoryPanel").gameObject;
 				game.RunUntil(() => story.activeSelf);
 				story.transform.Find("StorySkipButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-				game.Frames(1f);
+				game.RunUntil(() => !story.activeSelf, 10f);
+				game.Frames(0.5f);
 				Assert.False(story.activeSelf);
 
 				game.Click("OnClickCloseButton");
