@@ -57,7 +57,7 @@ namespace Jalriren.Tests
 				Submit(game, "ABCD1234", "pass1234");
 				Assert.StartsWith("引き継ぎコードを受け付けました", game.Text("MessageText"));
 				game.Click("CloseButton");
-				Assert.Equal("ABCD1234", InputTransferCode.Instance.code);
+				game.RunUntil(() => InputTransferCode.Instance.code == "ABCD1234");
 			}
 		}
 

@@ -39,16 +39,15 @@ namespace Jalriren.Tests
 				// A swipe while the previous one still loads is ignored; HP order 102, 101 (hero), 103.
 				game.Click("OnSwipeRight");
 				game.Click("OnSwipeRight");
+				game.RunUntil(() => game.Text("BaseInfo/_charName") == "主人公");
 				game.Frames(2f);
 				Assert.Equal("主人公", game.Text("BaseInfo/_charName"));
 				Assert.False(FindInScene("UnitLockToggle").activeSelf);
 				game.Click("OnSwipeLeft");
-				game.Frames(2f);
-				Assert.Equal("月姫", game.Text("BaseInfo/_charName"));
+				game.RunUntil(() => game.Text("BaseInfo/_charName") == "月姫");
 				Assert.True(FindInScene("UnitLockToggle").activeSelf);
 				game.Click("OnClickPageButton");
-				game.Frames(1f);
-				Assert.Equal("1/2", game.Text("MagicAbilities/NumValue"));
+				game.RunUntil(() => game.Text("MagicAbilities/NumValue") == "1/2");
 				Assert.Equal("1/2", game.Text("PassiveAbilities/NumValue"));
 
 				game.Click("ScreenTapReturnButton");
